@@ -90,7 +90,7 @@ namespace DraveLin.DocManager {
 				IntPtr HBITMAP = dotPattern.GetHbitmap();
 				
 				Win32.LOGBRUSH brushInfo = new Win32.LOGBRUSH();
-				brushInfo.lbStyle = Win32.BS_PATTERN;
+				brushInfo.lbStyle = Win32.BrushStyles.BS_PATTERN;
 				brushInfo.lbHatch = (uint)(int)HBITMAP;
 				m_halfToneBrush = Gdi32.CreateBrushIndirect(ref brushInfo);
 			}

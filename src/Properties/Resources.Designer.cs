@@ -304,7 +304,7 @@ namespace DraveLin.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to .*(_plugin-p[0-9].*_).*.
+        ///   Looks up a localized string similar to \S.
         /// </summary>
         internal static string DashboardPropertiesTitleRegex {
             get {
@@ -313,7 +313,7 @@ namespace DraveLin.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to .*(_plugin-p[0-9].*_).*.
+        ///   Looks up a localized string similar to Please enter a name; it cannot be blank..
         /// </summary>
         internal static string DashboardPropertiesTitleRegexHelp {
             get {
@@ -439,7 +439,7 @@ namespace DraveLin.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to .*(_plugin-p[0-9].*_).*.
+        ///   Looks up a localized string similar to \S.
         /// </summary>
         internal static string FeedComponentPropertiesTitleRegex {
             get {
@@ -448,7 +448,7 @@ namespace DraveLin.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to .*(_plugin-p[0-9].*_).*.
+        ///   Looks up a localized string similar to Please enter a name; it cannot be blank..
         /// </summary>
         internal static string FeedComponentPropertiesTitleRegexHelp {
             get {
@@ -475,7 +475,7 @@ namespace DraveLin.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} has unsaved data.  Save changes?.
+        ///   Looks up a localized string similar to Close this Nook?  It is removed from the Dashboard..
         /// </summary>
         internal static string NookConfirmCloseMessage {
             get {
@@ -484,7 +484,7 @@ namespace DraveLin.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Confirm save.
+        ///   Looks up a localized string similar to Confirm close.
         /// </summary>
         internal static string NookConfirmCloseTitle {
             get {
@@ -493,7 +493,7 @@ namespace DraveLin.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Message: {0}{4}Stacktrace: {1}{4}Data: {2}{4}Source: {3}.
+        ///   Looks up a localized string similar to Message: {0}\r\nSource: {1}\r\nId: {2}\r\n\r\n.
         /// </summary>
         internal static string NookErrorStringFormat {
             get {
@@ -763,7 +763,7 @@ namespace DraveLin.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to dd/MM HH.mm.
+        ///   Looks up a localized string similar to 999.
         /// </summary>
         internal static string NookPropertiesRefreshMask {
             get {
@@ -772,7 +772,7 @@ namespace DraveLin.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to (\((updated|refreshed) (..-..-.... ..:..(:..)*))\).
+        ///   Looks up a localized string similar to ^[0-9]+$.
         /// </summary>
         internal static string NookPropertiesRefreshRegex {
             get {
@@ -781,7 +781,7 @@ namespace DraveLin.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to (\((updated|refreshed) (..-..-.... ..:..(:..)*))\).
+        ///   Looks up a localized string similar to The refresh period is a whole number of minutes..
         /// </summary>
         internal static string NookPropertiesRefreshRegexHelp {
             get {
@@ -790,7 +790,7 @@ namespace DraveLin.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to You can optionally specify a regex store the center of atention and a replacement, make sure UpdateRegex is evaluated before UpdateTitle..
+        ///   Looks up a localized string similar to How many minutes after a refresh the nook reads its feeds again..
         /// </summary>
         internal static string NookPropertiesRefreshTooltip {
             get {
@@ -799,7 +799,7 @@ namespace DraveLin.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to XML File|*.xml|All Files|*.
+        ///   Looks up a localized string similar to Dashboards (*.dash)|*.dash|Nooks (*.nook)|*.nook|All Files|*.
         /// </summary>
         internal static string OpenFileDialogFilter {
             get {
@@ -836,7 +836,7 @@ namespace DraveLin.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to XML File|*.xml|All Files|*.
+        ///   Looks up a localized string similar to Dashboards (*.dash)|*.dash|All Files|*.
         /// </summary>
         internal static string SaveDashboardDialogFilter {
             get {
