@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Xml;
 using DraveLin.Common;
 
@@ -74,7 +75,7 @@ namespace DraveLin.Components
 		private static DateTime ParseDate(string text)
 		{
 			DateTimeOffset date;
-			text = text.Replace("GMT", "+0000").Replace("UT", "+0000").Replace("Z", "+0000");
+			text = Regex.Replace(text, @"\s(GMT|UTC|UT|Z)$", " +0000");
 			if (DateTimeOffset.TryParseExact(text, new string[] { "ddd, d MMM yyyy HH:mm:ss zzz", "d MMM yyyy HH:mm:ss zzz", "ddd, d MMM yyyy HH:mm zzz" },
 				CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out date))
 				return date.UtcDateTime;
