@@ -44,7 +44,7 @@ namespace Mivania.Dashboard.Tests
 
 			second.Close();
 
-			Assert.Equal(1, manager.Contents.Count);
+			Assert.Single(manager.Contents);
 			Assert.Same(first, manager.ActiveDocument);
 			Assert.True(second.IsDisposed);
 			manager.Dispose();

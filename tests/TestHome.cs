@@ -57,3 +57,86 @@ namespace Mivania.Dashboard.Tests
 		}
 	}
 }
+
+namespace Mivania.Dashboard.Tests
+{
+	/// <summary>
+	/// Answers the dialogs a job opens: each answer waits for an open form it accepts and handles
+	/// it, in order.
+	/// </summary>
+	public static class Dialogs
+	{
+		public static void Answer(params Func<Form, bool>[] answers)
+		{
+			int next = 0;
+			Timer timer = new Timer();
+			timer.Interval = 50;
+			timer.Tick += delegate
+			{
+				foreach (Form form in Application.OpenForms)
+				{
+					if (next < answers.Length && form.Visible && answers[next](form))
+					{
+						next++;
+						break;
+					}
+				}
+				if (next >= answers.Length)
+				{
+					timer.Stop();
+					timer.Dispose();
+				}
+			};
+			timer.Start();
+		}
+
+		/// <summary>
+		/// Handles the first open form of type T.
+		/// </summary>
+		public static Func<Form, bool> With<T>(Action<T> answer) where T : Form
+		{
+			return delegate(Form form)
+			{
+				if (!(form is T))
+					return false;
+				answer((T)form);
+				return true;
+			};
+		}
+
+		/// <summary>
+		/// Clicks the button with that text on a message box.
+		/// </summary>
+		public static Func<Form, bool> Click(string buttonText)
+		{
+			return delegate(Form form)
+			{
+				if (!form.GetType().Name.Contains("MessageBox"))
+					return false;
+				foreach (Control c in form.Controls)
+					if (c is Button && c.Text.Replace("&", "") == buttonText)
+					{
+						((Button)c).PerformClick();
+						return true;
+					}
+				return false;
+			};
+		}
+
+		/// <summary>
+		/// The text a message box shows.
+		/// </summary>
+		public static string Text(Form form)
+		{
+			foreach (FieldInfo field in form.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+				if (field.FieldType == typeof(string) && field.Name.Contains("text"))
+					return (string)field.GetValue(form);
+			return form.Text;
+		}
+
+		public static T Control<T>(Control parent, string name) where T : Control
+		{
+			return (T)parent.Controls.Find(name, true)[0];
+		}
+	}
+}

@@ -54,7 +54,7 @@ namespace DraveLin.DocComponents
 					_dashboard.NookRemoved -= new EventHandler<NookEventArgs>(_dashboard_NookRemoved);
 					_dashboard.Changed -= new EventHandler(_dashboard_Changed);
 
-					foreach (Control c in this.Controls)
+					foreach (Control c in new System.Collections.ArrayList(this.Controls))
 						c.Dispose();
 
 					this.Controls.Clear();

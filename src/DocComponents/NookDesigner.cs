@@ -56,7 +56,7 @@ namespace DraveLin.DocComponents
                     _nook.ConnectorAdded -= this._nook_ConnectorAdded;
                     _nook.ConnectorRemoved -= this._nook_ConnectorRemoved;
                     // need to remove designers that exist
-                    foreach (Control ctl in this.Controls)
+                    foreach (Control ctl in new System.Collections.ArrayList(this.Controls))
                         ctl.Dispose();
 
                     this.Controls.Clear();
