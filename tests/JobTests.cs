@@ -32,8 +32,8 @@ namespace Mivania.Dashboard.Tests
 		}
 
 		/// <summary>
-		/// A message box that no answer of the test takes within two seconds is noted and closed,
-		/// so a test fails instead of hanging.
+		/// A dialog that no answer of the test takes within five seconds is noted and closed, so a
+		/// test fails instead of hanging.
 		/// </summary>
 		public JobTests()
 		{
@@ -44,13 +44,13 @@ namespace Mivania.Dashboard.Tests
 			{
 				foreach (Form form in Application.OpenForms)
 				{
-					if (form.Visible && form.GetType().Name.Contains("MessageBox"))
+					if (form.Visible && form.Modal)
 					{
 						if (seen == null)
 							seen = DateTime.Now;
-						else if (DateTime.Now - seen.Value > TimeSpan.FromSeconds(2))
+						else if (DateTime.Now - seen.Value > TimeSpan.FromSeconds(5))
 						{
-							_unanswered.Add(Dialogs.Text(form));
+							_unanswered.Add(form.GetType().Name + ": " + Dialogs.Text(form));
 							form.Close();
 							seen = null;
 						}
@@ -184,6 +184,168 @@ namespace Mivania.Dashboard.Tests
 			TestHome.Call(typeof(DashboardView), doc.DashboardView, "newNookMenuItem_Click", null, EventArgs.Empty);
 			Nook placed = doc.DashboardView.Dashboard.Nooks[1];
 			Assert.Equal(doc.DashboardView.NormalizePoint(new Point(100, 80)).X, placed.Bounds.X, 3);
+		}
+
+		private static T Private<T>(object target, string name)
+		{
+			return (T)TestHome.Field(target, name);
+		}
+
+		private static void Invoke(object target, string method, params object[] args)
+		{
+			TestHome.Call(target.GetType(), target, method, args);
+			Application.DoEvents();
+		}
+
+		[Fact]
+		public void Job03_RecentFilesListTheLastFiveAndOpenThem()
+		{
+			MainForm form = Start();
+			string[] files = new string[6];
+			for (int i = 0; i < 6; i++)
+			{
+				files[i] = SavedDashboard("Recent" + i).SavedFilePath;
+				Invoke(form, "BuildRecentFileList", files[i]);
+			}
+			ToolStripMenuItem recent = Find(form.MainMenuStrip.Items, "_fileRecentMenu");
+			Assert.Equal(new[] { files[5], files[4], files[3], files[2], files[1] }, recent.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+
+			recent.DropDownItems[1].PerformClick();
+			Assert.Equal("Recent4", Active(form).Text);
+			Click(form, "_fileNewDashboardMenu");
+			recent = Find(form.MainMenuStrip.Items, "_fileRecentMenu");
+			recent.DropDownItems[1].PerformClick();
+			Assert.Equal("Recent4", Active(form).Text);
+			Assert.Equal(2, Manager(form).Documents.Length);
+
+			string nookFile = Path.Combine(TestHome.NewFolder(), "one.nook");
+			Nook saved = new Nook();
+			saved.Title = "Saved nook";
+			saved.Save(nookFile);
+			Assert.Equal("Saved nook", Nook.FromFile(nookFile).Title);
+		}
+
+		[Fact]
+		public void Job04_SaveSaveAllAndCloseAskingForNeverSavedDashboards()
+		{
+			DraveLin.Common.Dashboard first = SavedDashboard("First");
+			DraveLin.Common.Dashboard second = SavedDashboard("Second");
+			MainForm form = Start(first, second);
+			first.Description = "changed";
+			second.Description = "changed too";
+			Click(form, "_fileSaveMenu");
+			Assert.False(second.IsDirty);
+			Assert.True(first.IsDirty);
+			Click(form, "_fileSaveAllMenu");
+			Assert.Equal("changed", DraveLin.Common.Dashboard.FromFile(first.SavedFilePath).Description);
+
+			Click(form, "_fileNewDashboardMenu");
+			Dialogs.Answer(Dialogs.Click("Cancel", "The Dashboard contains unsaved Nooks.  Save changes?"));
+			Click(form, "_fileCloseMenu");
+			Assert.Equal(3, Manager(form).Documents.Length);
+			Dialogs.Answer(Dialogs.Click("No"));
+			Click(form, "_fileCloseMenu");
+			Assert.Equal(new[] { "First", "Second" }, Manager(form).Documents.Select(d => d.Text));
+
+			Click(form, "_fileCloseMenu");
+			Assert.Equal("First", Active(form).Text);
+		}
+
+		[Fact]
+		public void Job05_PropertiesRefuseABlankTitleAndApplyTheRest()
+		{
+			MainForm form = Start(SavedDashboard("Props"));
+			DraveLin.Common.Dashboard dashboard = Active(form).DashboardView.Dashboard;
+			Dialogs.Answer(
+				Dialogs.With<ComponentPropertiesForm>(f =>
+				{
+					Dialogs.Control<TextBox>(f, "_titleTextBox").Text = " ";
+					Dialogs.Control<Button>(f, "_okButton").PerformClick();
+				}),
+				Dialogs.Click("OK", "Please enter a name; it cannot be blank."),
+				Dialogs.With<ComponentPropertiesForm>(f =>
+				{
+					Dialogs.Control<TextBox>(f, "_titleTextBox").Text = "Renamed";
+					Dialogs.Control<TextBox>(f, "_descriptionTextBox").Text = "About it";
+					Dialogs.Control<Button>(f, "_okButton").PerformClick();
+				}));
+
+			Click(form, "_filePropertiesMenu");
+
+			Assert.Equal("Renamed", dashboard.Title);
+			Assert.Equal("About it", dashboard.Description);
+			Assert.Equal("Renamed", Active(form).Text);
+		}
+
+		[Fact]
+		public void Job06_ContextMenuRefreshLockThemesAndPaste()
+		{
+			string folder = TestHome.NewFolder();
+			DraveLin.Common.Dashboard dashboard = SavedDashboard("Menu");
+			Nook nook = new Nook();
+			RSSFeedReader reader = new RSSFeedReader();
+			reader.SetUrl(new Uri(TestHome.WriteFeed(folder, "menu", "Item", "Mon, 14 Dec 2026 10:00:00 GMT")));
+			TableFeedView view = new TableFeedView();
+			nook.Components.Add(reader);
+			nook.Components.Add(view);
+			nook.Connectors.Add(new Connector(new OutletSocketInfo(reader, "Out", null), new InletSocketInfo(view, "In", null)));
+			dashboard.Nooks.Add(nook);
+			MainForm form = Start(dashboard);
+			DashboardView board = Active(form).DashboardView;
+			NookView nookView = ViewOf(Active(form), nook);
+
+			Invoke(board, "refreshMenuItem_Click", null, EventArgs.Empty);
+			Assert.Equal("Item", view.LatestFeedDocument.Items[0].Title);
+
+			Invoke(board, "lockMenuItem_Click", null, EventArgs.Empty);
+			Assert.True(dashboard.IsLocked);
+			Assert.Same(nook.LockIcon, Private<Panel>(nookView, "_statusIconPanel").BackgroundImage);
+			RectangleF bounds = nook.Bounds;
+			Invoke(nookView, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 30, 10, 0));
+			Invoke(nookView, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 90, 70, 0));
+			Invoke(nookView, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 90, 70, 0));
+			Assert.Equal(bounds, nook.Bounds);
+			Invoke(board, "unlockMenuItem_Click", null, EventArgs.Empty);
+			Assert.False(dashboard.IsLocked);
+
+			File.WriteAllText(Path.Combine(DocsFolder, "Themes", "job.theme"), "<Theme Name=\"Job\" HeaderBackgroundColor=\"#445566\" />");
+			ThemeManager.Initialize(Path.Combine(DocsFolder, "Themes"));
+			Dialogs.Answer(Dialogs.With<ThemesForm>(f =>
+			{
+				Dialogs.Control<ListBox>(f, "_themesListBox").SelectedItem = "Job";
+				Dialogs.Control<Button>(f, "_okButton").PerformClick();
+			}));
+			Invoke(board, "themesMenuItem_Click", null, EventArgs.Empty);
+			Assert.Equal("Job", dashboard.ActiveThemeName);
+			Assert.Equal(ColorTranslator.FromHtml("#445566"), nook.HeaderBackgroundColor);
+
+			Invoke(nookView, "copyMenuItem_Click", null, EventArgs.Empty);
+			typeof(DashboardView).GetField("_menuLocation", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(board, new Point(300, 200));
+			Invoke(board, "pasteMenuItem_Click", null, EventArgs.Empty);
+			Assert.Equal(2, dashboard.Nooks.Count);
+			Assert.Equal(board.NormalizePoint(new Point(300, 200)), dashboard.Nooks[1].Bounds.Location);
+			Assert.Equal(2, board.Controls.OfType<NookView>().Count());
+		}
+
+		[Fact]
+		public void Job07_DroppedLinkBecomesAFeedNook()
+		{
+			string folder = TestHome.NewFolder();
+			string feed = TestHome.WriteFeed(folder, "dropped", "Dropped item", "Mon, 14 Dec 2026 10:00:00 GMT");
+			MainForm form = Start(SavedDashboard("Drop"));
+			DashboardView board = Active(form).DashboardView;
+			DataObject data = new DataObject();
+			data.SetData("UniformResourceLocator", new MemoryStream(Encoding.ASCII.GetBytes(new Uri(feed).AbsoluteUri + "\0")));
+			Point screen = board.PointToScreen(new Point(50, 60));
+
+			Invoke(board, "OnDragDrop", new DragEventArgs(data, 0, screen.X, screen.Y, DragDropEffects.Link, DragDropEffects.Link));
+
+			Nook nook = board.Dashboard.Nooks.Single();
+			Assert.IsType<TableFeedView>(nook.ViewComponent);
+			RSSFeedReader reader = nook.Components.OfType<RSSFeedReader>().Single();
+			Assert.Equal(new Uri(feed), reader.Url);
+			nook.RefreshData();
+			Assert.Equal("Dropped item", nook.ViewComponent.LatestFeedDocument.Items[0].Title);
 		}
 	}
 }

@@ -62,29 +62,34 @@ namespace Mivania.Dashboard.Tests
 {
 	/// <summary>
 	/// Answers the dialogs a job opens: each answer waits for an open form it accepts and handles
-	/// it, in order.
+	/// it, in order. An answer may open the next dialog itself.
 	/// </summary>
 	public static class Dialogs
 	{
-		public static void Answer(params Func<Form, bool>[] answers)
+		public static void Answer(params Func<Form, Action>[] answers)
 		{
 			int next = 0;
 			Timer timer = new Timer();
 			timer.Interval = 50;
 			timer.Tick += delegate
 			{
-				foreach (Form form in Application.OpenForms)
-				{
-					if (next < answers.Length && form.Visible && answers[next](form))
-					{
-						next++;
-						break;
-					}
-				}
 				if (next >= answers.Length)
 				{
 					timer.Stop();
 					timer.Dispose();
+					return;
+				}
+				foreach (Form form in Application.OpenForms)
+				{
+					Action act = form.Visible ? answers[next](form) : null;
+					if (act != null)
+					{
+						next++;
+						// Run from the message loop, not inside the tick, so that a dialog the
+						// answer opens still gets the timer's next ticks.
+						form.BeginInvoke(act);
+						break;
+					}
 				}
 			};
 			timer.Start();
@@ -93,33 +98,26 @@ namespace Mivania.Dashboard.Tests
 		/// <summary>
 		/// Handles the first open form of type T.
 		/// </summary>
-		public static Func<Form, bool> With<T>(Action<T> answer) where T : Form
+		public static Func<Form, Action> With<T>(Action<T> answer) where T : Form
 		{
-			return delegate(Form form)
-			{
-				if (!(form is T))
-					return false;
-				answer((T)form);
-				return true;
-			};
+			return form => (form is T) ? (Action)(() => answer((T)form)) : null;
 		}
 
 		/// <summary>
-		/// Clicks the button with that text on a message box.
+		/// Clicks the button with that text on a message box, after checking its text.
 		/// </summary>
-		public static Func<Form, bool> Click(string buttonText)
+		public static Func<Form, Action> Click(string buttonText, string expectedText = null)
 		{
 			return delegate(Form form)
 			{
 				if (!form.GetType().Name.Contains("MessageBox"))
-					return false;
+					return null;
+				if (expectedText != null)
+					Assert.Equal(expectedText, Text(form));
 				foreach (Control c in form.Controls)
 					if (c is Button && c.Text.Replace("&", "") == buttonText)
-					{
-						((Button)c).PerformClick();
-						return true;
-					}
-				return false;
+						return ((Button)c).PerformClick;
+				return null;
 			};
 		}
 
