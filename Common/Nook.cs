@@ -53,6 +53,10 @@ namespace DraveLin.Common
 			Standard
 		}
 
+		private static readonly Image _refreshIcon = new Bitmap(16, 16);
+		private static readonly Image _errorIcon = new Bitmap(16, 16);
+		private static readonly Image _lockIcon = new Bitmap(16, 16);
+
 		private Dashboard _owner;
 		private RectangleF _bounds = new RectangleF(0, 0, 0.25f, 0.25f);
 		private string _title = "Nook";
@@ -340,19 +344,22 @@ namespace DraveLin.Common
 			get { return Dashboard.LoadImage(_iconFileName ?? DefaultIcon) ?? FeedComponent.BlankIcon; }
 		}
 
+		/// <summary>
+		/// The status images are blank placeholders.
+		/// </summary>
 		public Image RefreshIcon
 		{
-			get { return FeedComponent.BlankIcon; }
+			get { return _refreshIcon; }
 		}
 
 		public Image ErrorIcon
 		{
-			get { return FeedComponent.BlankIcon; }
+			get { return _errorIcon; }
 		}
 
 		public Image LockIcon
 		{
-			get { return FeedComponent.BlankIcon; }
+			get { return _lockIcon; }
 		}
 
 		private Font DashboardFont(string themeKey)

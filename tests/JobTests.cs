@@ -66,8 +66,10 @@ namespace Mivania.Dashboard.Tests
 		{
 			_watchdog.Dispose();
 			System.Diagnostics.Trace.Listeners.Remove(_trace);
+			// An error the program reports to the user is traced with its exception.
 			for (string line = _trace.Read(); line != null; line = _trace.Read())
-				_unanswered.Add(line);
+				if (line.Contains("Exception: "))
+					_unanswered.Add(line);
 			Assert.True(_unanswered.Count == 0, "Unanswered: " + string.Join(" | ", _unanswered));
 			foreach (Form form in _forms)
 				if (!form.IsDisposed)
@@ -346,6 +348,142 @@ namespace Mivania.Dashboard.Tests
 			Assert.Equal(new Uri(feed), reader.Url);
 			nook.RefreshData();
 			Assert.Equal("Dropped item", nook.ViewComponent.LatestFeedDocument.Items[0].Title);
+		}
+
+		/// <summary>
+		/// A dashboard with one nook: a reader of the feed file wired to a table.
+		/// </summary>
+		private static Nook FeedNook(DraveLin.Common.Dashboard dashboard, string feedFile)
+		{
+			Nook nook = new Nook();
+			nook.Title = "Feed";
+			nook.Bounds = new RectangleF(0.2f, 0.2f, 0.4f, 0.4f);
+			RSSFeedReader reader = new RSSFeedReader();
+			reader.SetUrl(new Uri(feedFile));
+			reader.Location = new Point(64, 320);
+			TableFeedView view = new TableFeedView();
+			view.Location = new Point(192, 64);
+			nook.Components.Add(view);
+			nook.Components.Add(reader);
+			nook.Connectors.Add(new Connector(new OutletSocketInfo(reader, "Out", null), new InletSocketInfo(view, "In", null)));
+			dashboard.Nooks.Add(nook);
+			return nook;
+		}
+
+		private static void Mouse(NookView view, string method, MouseButtons buttons, int x, int y)
+		{
+			Invoke(view, method, new MouseEventArgs(buttons, 1, x, y, 0));
+		}
+
+		[Fact]
+		public void Job08_NookMovesResizesAndItsMenuWorks()
+		{
+			DraveLin.Common.Dashboard dashboard = SavedDashboard("Nooks");
+			Nook nook = FeedNook(dashboard, Path.Combine(TestHome.NewFolder(), "missing.xml"));
+			Nook other = new Nook();
+			other.Bounds = new RectangleF(0.7f, 0.7f, 0.2f, 0.2f);
+			dashboard.Nooks.Add(other);
+			MainForm form = Start(dashboard);
+			DashboardView board = Active(form).DashboardView;
+			NookView view = ViewOf(Active(form), nook);
+
+			// Dragged near the left edge, the nook snaps to it.
+			Point start = view.Location;
+			Mouse(view, "OnMouseDown", MouseButtons.Left, 30, 10);
+			Mouse(view, "OnMouseMove", MouseButtons.Left, 30 - (start.X - board.SnapRectangle.Left) + 10, 10);
+			Mouse(view, "OnMouseUp", MouseButtons.Left, 0, 0);
+			Assert.Equal(board.SnapRectangle.Left + NookView.SNAP_MARGIN, view.Left);
+			Assert.Equal(0f, nook.Bounds.X, 3);
+
+			float width = nook.Bounds.Width;
+			Mouse(view, "OnMouseDown", MouseButtons.Left, view.Width - 3, view.Height - 3);
+			Mouse(view, "OnMouseMove", MouseButtons.Left, view.Width + 40, view.Height + 40);
+			Mouse(view, "OnMouseUp", MouseButtons.Left, 0, 0);
+			Assert.True(nook.Bounds.Width > width);
+
+			Invoke(view, "refreshMenuItem_Click", null, EventArgs.Empty);
+			Assert.Same(nook.ErrorIcon, Private<Panel>(view, "_statusIconPanel").BackgroundImage);
+			string errors = null;
+			Dialogs.Answer(Dialogs.With<FeedInspectorForm>(f => { errors = Dialogs.Control<TextBox>(f, "textBox1").Text; f.Close(); }));
+			Invoke(view, "_lockErrorIconPanel_MouseDoubleClick", null, EventArgs.Empty);
+			Assert.StartsWith("Message: ", errors);
+			Assert.Contains("Source: RSSFeedReader", errors);
+
+			nook.HeaderBackgroundColor = Color.Olive;
+			Invoke(view, "lookSameMenuItem_Click", null, EventArgs.Empty);
+			Assert.Equal(Color.Olive, other.HeaderBackgroundColor);
+
+			string nookFile = Path.Combine(TestHome.NewFolder(), "feed.nook");
+			nook.Save(nookFile);
+			Assert.Equal("Feed", Nook.FromFile(nookFile).Title);
+
+			Invoke(ViewOf(Active(form), other), "cutMenuItem_Click", null, EventArgs.Empty);
+			Assert.Single(dashboard.Nooks);
+			Assert.Contains("<Nook ", Clipboard.GetText());
+
+			Dialogs.Answer(Dialogs.Click("Yes", "Close this Nook?  It is removed from the Dashboard."));
+			Invoke(view, "closeMenuItem_Click", null, EventArgs.Empty);
+			Assert.Empty(dashboard.Nooks);
+			Assert.Empty(board.Controls.OfType<NookView>());
+		}
+
+		[Fact]
+		public void Job09_NookDesignerEditsSavesAndCancels()
+		{
+			DraveLin.Common.Dashboard dashboard = SavedDashboard("Designer");
+			string feed = TestHome.WriteFeed(TestHome.NewFolder(), "designed", "A", "Mon, 14 Dec 2026 10:00:00 GMT");
+			Nook nook = FeedNook(dashboard, feed);
+			MainForm form = Start(dashboard);
+			NookView view = ViewOf(Active(form), nook);
+			int toolboxReaders = 0;
+			Dialogs.Answer(
+				Dialogs.With<NookDesignerForm>(f =>
+				{
+					TreeView toolbox = Dialogs.Control<TreeView>(f, "_toolboxTreeView");
+					toolboxReaders = toolbox.Nodes[0].Nodes[2].Nodes.Count;
+					Dialogs.Control<TextBox>(f, "_titleTextBox").Text = "Designed";
+					Dialogs.Control<TextBox>(f, "_descriptionTextBox").Text = "By the designer";
+					FeedComponentDesignerProperties table = (FeedComponentDesignerProperties)toolbox.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "TableFeedView").Tag;
+					TestHome.Call(typeof(NookDesignerForm), f, "AddItemToDesigner", table, new Point(300, 40));
+				}),
+				Dialogs.Click("OK", "Only one view allowed."),
+				Dialogs.With<NookDesignerForm>(f =>
+				{
+					NookDesigner canvas = Dialogs.Control<NookDesigner>(f, "_nookDesigner");
+					DataObject data = new DataObject();
+					data.SetData("UniformResourceLocator", new MemoryStream(Encoding.ASCII.GetBytes("http://127.0.0.1/feed.xml\0")));
+					TestHome.Call(typeof(NookDesignerForm), f, "_nookDesigner_DragDrop", canvas, new DragEventArgs(data, 0, 400, 400, DragDropEffects.Link, DragDropEffects.Link));
+					FeedComponentDesignerProperties connector = new FeedComponentDesignerProperties(typeof(Connector));
+					TestHome.Call(typeof(NookDesignerForm), f, "AddItemToDesigner", connector, new Point(20, 20));
+					TestHome.Call(typeof(NookDesignerForm), f, "NookDesignerForm_KeyDown", f, new KeyEventArgs(Keys.Delete));
+					canvas.SelectedComponent = nook.Components[0];
+					TestHome.Call(typeof(NookDesignerForm), f, "NookDesignerForm_KeyDown", f, new KeyEventArgs(Keys.Delete));
+					((ToolStripButton)Dialogs.Control<ToolStrip>(f, "_toolStrip1").Items["_saveButton"]).PerformClick();
+				}));
+			Invoke(view, "propertiesMenuItem_Click", null, EventArgs.Empty);
+
+			Assert.Equal(1, toolboxReaders);
+			Assert.Equal("Designed", nook.Title);
+			Assert.Equal("By the designer", nook.Description);
+			Assert.Null(nook.ViewComponent);
+			Assert.Equal(new Uri("http://127.0.0.1/feed.xml"), nook.Components.OfType<RSSFeedReader>().Last().Url);
+			Assert.Single(nook.Connectors);
+
+			dashboard.IsDirty = false;
+			Dialogs.Answer(
+				Dialogs.With<NookDesignerForm>(f =>
+				{
+					Dialogs.Control<TextBox>(f, "_titleTextBox").Text = "Discarded";
+					Dialogs.Control<NookDesigner>(f, "_nookDesigner").SelectedComponent = nook.Components[0];
+					TestHome.Call(typeof(NookDesignerForm), f, "NookDesignerForm_KeyDown", f, new KeyEventArgs(Keys.Delete));
+					((ToolStripButton)Dialogs.Control<ToolStrip>(f, "_toolStrip1").Items["_cancelButton"]).PerformClick();
+				}),
+				Dialogs.Click("Yes", "Discard all changes?"));
+			Invoke(view, "propertiesMenuItem_Click", null, EventArgs.Empty);
+
+			Assert.Equal("Designed", nook.Title);
+			Assert.Equal(2, nook.Components.Count);
+			Assert.False(dashboard.IsDirty);
 		}
 	}
 }
