@@ -94,9 +94,12 @@ namespace DraveLin.Common
 			set { _location = value; }
 		}
 
+		/// <summary>
+		/// The user's name for the component; the display name of its type until one is given.
+		/// </summary>
 		public string Title
 		{
-			get { return _title; }
+			get { return string.IsNullOrEmpty(_title) ? Name : _title; }
 			set { _title = value; OnPropertiesChanged(); }
 		}
 

@@ -42,22 +42,17 @@ namespace Mivania.Dashboard.Tests
 			_watchdog.Interval = 200;
 			_watchdog.Tick += delegate
 			{
-				foreach (Form form in Application.OpenForms)
+				Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+				if (top == null)
+					seen = null;
+				else if (seen == null)
+					seen = DateTime.Now;
+				else if (DateTime.Now - seen.Value > TimeSpan.FromSeconds(5))
 				{
-					if (form.Visible && form.Modal)
-					{
-						if (seen == null)
-							seen = DateTime.Now;
-						else if (DateTime.Now - seen.Value > TimeSpan.FromSeconds(5))
-						{
-							_unanswered.Add(form.GetType().Name + ": " + Dialogs.Text(form));
-							form.Close();
-							seen = null;
-						}
-						return;
-					}
+					_unanswered.Add(top.GetType().Name + ": " + Dialogs.Text(top));
+					top.Close();
+					seen = null;
 				}
-				seen = null;
 			};
 			_watchdog.Start();
 		}
@@ -484,6 +479,153 @@ namespace Mivania.Dashboard.Tests
 			Assert.Equal("Designed", nook.Title);
 			Assert.Equal(2, nook.Components.Count);
 			Assert.False(dashboard.IsDirty);
+		}
+
+		private static NookDesigner Canvas(Nook nook)
+		{
+			Form host = new Form();
+			NookDesigner canvas = new NookDesigner();
+			canvas.Size = new Size(700, 600);
+			host.Controls.Add(canvas);
+			canvas.Nook = nook;
+			host.Show();
+			Application.DoEvents();
+			return canvas;
+		}
+
+		[Fact]
+		public void Job10_ConnectorBarsRerouteAndAggregatorInputsFollowItsProperties()
+		{
+			Nook nook = new Nook();
+			MergeFeedAggregator merger = new MergeFeedAggregator();
+			merger.Location = new Point(200, 200);
+			nook.Components.Add(merger);
+			Connector connector = new Connector(new Point(100, 400), new Point(100, 100));
+			nook.Connectors.Add(connector);
+			NookDesigner canvas = Canvas(nook);
+			FeedAggregatorDesigner tile = (FeedAggregatorDesigner)canvas.FindDesignerFor(merger);
+			Assert.Equal(2, tile.EnumerateSocketControls().OfType<InletSocketControl>().Count());
+
+			ConnectorAdjustments route = (ConnectorAdjustments)connector.Adjustments;
+			int bar = route.HBarTo;
+			Invoke(canvas, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 100, 100 + 32 + bar, 0));
+			Invoke(canvas, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 100, 100 + 32 + bar + 50, 0));
+			Invoke(canvas, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 100, 100 + 32 + bar + 50, 0));
+			Assert.Equal(bar + 50, route.HBarTo);
+
+			Dialogs.Answer(Dialogs.With<ComponentPropertiesForm>(f =>
+			{
+				Dialogs.Control<TextBox>(f, "_textBox").Text = "3";
+				Dialogs.Control<Button>(f, "_okButton").PerformClick();
+			}));
+			tile.EditProperties();
+			Assert.Equal(3, merger.In.Count);
+			Assert.Equal(3, tile.EnumerateSocketControls().OfType<InletSocketControl>().Count());
+			canvas.FindForm().Dispose();
+		}
+
+		[Fact]
+		public void Job11_TileMenuShowsPffErrorsDeletesRefreshesAndEditsProperties()
+		{
+			string folder = TestHome.NewFolder();
+			string feed = TestHome.WriteFeed(folder, "tile", "Tile item", "Mon, 14 Dec 2026 10:00:00 GMT");
+			DraveLin.Common.Dashboard dashboard = new DraveLin.Common.Dashboard("Tiles");
+			Nook nook = FeedNook(dashboard, Path.Combine(folder, "none.xml"));
+			NookDesigner canvas = Canvas(nook);
+			RSSFeedReader reader = nook.Components.OfType<RSSFeedReader>().Single();
+			TableFeedView view = (TableFeedView)nook.ViewComponent;
+			FeedComponentDesigner readerTile = canvas.FindDesignerFor(reader);
+			FeedComponentDesigner viewTile = canvas.FindDesignerFor(view);
+
+			Dialogs.Answer(Dialogs.With<ComponentPropertiesForm>(f =>
+			{
+				Dialogs.Control<TextBox>(f, "_textBox").Text = new Uri(feed).AbsoluteUri;
+				Dialogs.Control<Button>(f, "_okButton").PerformClick();
+			}));
+			Invoke(readerTile, "propertiesMenuItem_Click", null, EventArgs.Empty);
+			Assert.Equal(new Uri(feed), reader.Url);
+
+			Invoke(readerTile, "refreshMenuItem_Click", null, EventArgs.Empty);
+			Assert.Equal("Tile item", view.LatestFeedDocument.Items[0].Title);
+
+			string pff = null;
+			Dialogs.Answer(Dialogs.With<FeedInspectorForm>(f => { pff = Dialogs.Control<TextBox>(f, "textBox1").Text; f.Close(); }));
+			Invoke(viewTile, "showPffMenuItem_Click", null, EventArgs.Empty);
+			Assert.Contains("<Title>Tile item</Title>", pff);
+
+			Dialogs.Answer(Dialogs.Click("OK", "Can't show error page because no errors were recorded."));
+			Invoke(viewTile, "showErrorsMenuItem_Click", null, EventArgs.Empty);
+
+			Dialogs.Answer(
+				Dialogs.With<ComponentPropertiesForm>(f =>
+				{
+					ComponentListPropertyControl columns = Dialogs.Control<Panel>(f, "_settingsPanel").Controls.OfType<ComponentListPropertyControl>().Single();
+					TestHome.Call(typeof(ComponentListPropertyControl), columns, "_changePanel_MouseClick", null, null);
+					Dialogs.Control<Button>(f, "_okButton").PerformClick();
+				}),
+				Dialogs.With<ComponentListPropertyForm>(f =>
+				{
+					Dialogs.Control<Button>(f, "_addButton").PerformClick();
+					Dialogs.Control<ComboBox>(f, "_comboBox").SelectedItem = "source";
+					Dialogs.Control<Button>(f, "_upButton").PerformClick();
+					Dialogs.Control<Button>(f, "_downButton").PerformClick();
+					Dialogs.Control<ListBox>(f, "_itemsListBox").SelectedIndex = 0;
+					Dialogs.Control<Button>(f, "_removeButton").PerformClick();
+					Dialogs.Control<Button>(f, "_okButton").PerformClick();
+				}));
+			Invoke(viewTile, "propertiesMenuItem_Click", null, EventArgs.Empty);
+			Assert.Equal("Date=date|Title=source", view.Columns);
+
+			Invoke(readerTile, "deleteMenuItem_Click", null, EventArgs.Empty);
+			Assert.DoesNotContain(reader, nook.Components);
+			Assert.Null(canvas.FindDesignerFor(reader));
+			Assert.Null(nook.Connectors[0].From);
+			canvas.FindForm().Dispose();
+		}
+
+		[Fact]
+		public void Job12_LogWindowShowsFiltersStopsAndClears()
+		{
+			LogForm log = new LogForm();
+			_forms.Add(log);
+			log.Show();
+			ToolStrip tools = Dialogs.Control<ToolStrip>(log, "_toolStrip1");
+			ListBox lines = Dialogs.Control<ListBox>(log, "_logListBox");
+
+			MivaniaTracer.WriteInfo(typeof(JobTests), "Job12", "first line");
+			log.LogMessage();
+			Assert.Contains(lines.Items.Cast<string>(), l => l.EndsWith("JobTests.Job12: first line"));
+
+			((ToolStripComboBox)tools.Items["_traceLevelComboBox"]).SelectedIndex = 1;
+			MivaniaTracer.WriteInfo(typeof(JobTests), "Job12", "info hidden at Error");
+			((ToolStripComboBox)tools.Items["_traceLevelComboBox"]).SelectedIndex = 4;
+			((ToolStripTextBox)tools.Items["_traceFilterTextBox"]).Text = "Nook";
+			MivaniaTracer.WriteInfo(typeof(JobTests), "Job12", "filtered out");
+			((ToolStripTextBox)tools.Items["_traceFilterTextBox"]).Text = "";
+			tools.Items["_stopButton"].PerformClick();
+			MivaniaTracer.WriteInfo(typeof(JobTests), "Job12", "while stopped");
+			tools.Items["_startButton"].PerformClick();
+			MivaniaTracer.WriteInfo(typeof(JobTests), "Job12", "last line");
+			log.LogMessage();
+			Assert.Equal(new[] { "first line", "last line" }, lines.Items.Cast<string>().Where(l => l.Contains("Job12")).Select(l => l.Substring(l.IndexOf(": ") + 2)));
+
+			tools.Items["_clearButton"].PerformClick();
+			Assert.Empty(lines.Items);
+			log.Close();
+			MivaniaTracer.SetSwitchLevel(System.Diagnostics.TraceLevel.Error);
+		}
+
+		[Fact]
+		public void Job13And14_AboutThenExit()
+		{
+			MainForm form = Start();
+			string version = null;
+			Dialogs.Answer(Dialogs.With<AboutBox>(f => { version = f.Controls.Cast<Control>().Single(c => c.Text.StartsWith("Version")).Text; f.Close(); }));
+			Click(form, "_helpAboutMenu");
+			Assert.Equal("Version " + typeof(MainForm).Assembly.GetName().Version, version);
+
+			Click(form, "_fileExitMenu");
+			Assert.True(form.IsDisposed);
 		}
 	}
 }
