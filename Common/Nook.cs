@@ -208,7 +208,8 @@ namespace DraveLin.Common
 				if (_refreshTimer == null)
 				{
 					_refreshTimer = new System.Windows.Forms.Timer();
-					_refreshTimer.Tick += delegate { _refreshTimer.Stop(); RefreshData(); };
+					// A nook taken off its dashboard stops refreshing.
+					_refreshTimer.Tick += delegate { _refreshTimer.Stop(); if (_owner != null) RefreshData(); };
 				}
 				_refreshTimer.Stop();
 				_refreshTimer.Interval = _minimumRefreshPeriod * 60000;

@@ -153,7 +153,7 @@ namespace DraveLin.DocComponents
 		{
 			using (var path = new System.Drawing.Drawing2D.GraphicsPath())
 			{
-				path.AddLines(new Point[] {
+				path.AddPolygon(new Point[] {
 					new Point(TRAPEZOID_INDENT, 0),
 					new Point(Width - TRAPEZOID_INDENT, 0),
 					new Point(Width, Height),

@@ -38,7 +38,7 @@ namespace DraveLin.DocComponents
             {
                 // Trapezoid that is 6 px narrower on each side at the bottom, a mirror of the
                 // outlet plug's shape.
-                regionPath.AddLines(new Point[] { new Point(0, 0),
+                regionPath.AddPolygon(new Point[] { new Point(0, 0),
                                           new Point(Width, 0),
                                           new Point(Width - 6, Height),
                                           new Point(6, Height) });

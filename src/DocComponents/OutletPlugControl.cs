@@ -38,7 +38,7 @@ namespace DraveLin.DocComponents
             {
                 // Trapezoid that is 6 px narrower on each side at the top. For a 30x10 control,
                 // the top edge runs from x=6 to x=24 and the bottom edge spans the full width.
-                regionPath.AddLines(new Point[] { new Point(6, 0),
+                regionPath.AddPolygon(new Point[] { new Point(6, 0),
                                           new Point(Width - 6, 0),
                                           new Point(Width, Height),
                                           new Point(0, Height) });

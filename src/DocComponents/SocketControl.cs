@@ -140,7 +140,7 @@ namespace DraveLin.DocComponents
 		{
 			using (GraphicsPath path = new GraphicsPath())
 			{
-				path.AddLines(GetOutline());
+				path.AddPolygon(GetOutline());
 				Region = new Region(path);
 			}
 			base.OnResize(e);
