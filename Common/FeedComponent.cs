@@ -155,13 +155,14 @@ namespace DraveLin.Common
 
 		/// <summary>
 		/// Keeps the document as the latest and hands it to every connector plugged into this
-		/// component's outlet.
+		/// component's outlet; then the component's own view (its designer tile) is refreshed.
 		/// </summary>
 		protected void Deliver(PffDocument document)
 		{
 			_latestFeedDocument = document;
 			if (_owner != null)
 				_owner.Deliver(this, document);
+			OnRefreshViewProcessingCompleted();
 		}
 
 		protected void OnPropertiesChanged()
