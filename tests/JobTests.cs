@@ -537,6 +537,9 @@ namespace Mivania.Dashboard.Tests
 			FeedComponentDesigner readerTile = canvas.FindDesignerFor(reader);
 			FeedComponentDesigner viewTile = canvas.FindDesignerFor(view);
 
+			Invoke(readerTile, "refreshMenuItem_Click", null, EventArgs.Empty);
+			Assert.Equal(Color.Firebrick, readerTile.BackColor);
+
 			Dialogs.Answer(Dialogs.With<ComponentPropertiesForm>(f =>
 			{
 				Dialogs.Control<TextBox>(f, "_textBox").Text = new Uri(feed).AbsoluteUri;
@@ -547,6 +550,7 @@ namespace Mivania.Dashboard.Tests
 
 			Invoke(readerTile, "refreshMenuItem_Click", null, EventArgs.Empty);
 			Assert.Equal("Tile item", view.LatestFeedDocument.Items[0].Title);
+			Assert.Equal(Color.LightSteelBlue, readerTile.BackColor);
 
 			string pff = null;
 			Dialogs.Answer(Dialogs.With<FeedInspectorForm>(f => { pff = Dialogs.Control<TextBox>(f, "textBox1").Text; f.Close(); }));
