@@ -21,6 +21,7 @@ namespace Mivania.Dashboard.Tests
 		[Fact]
 		public void SettingsSurviveANewInstance()
 		{
+			Assert.StartsWith(TestHome.Folder, Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
 			UserSettings settings = UserSettings.GetInstance();
 			settings.LoadedDashboards.Clear();
 			settings.LoadedDashboards.Add("/tmp/a.dash");
