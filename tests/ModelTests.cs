@@ -85,6 +85,9 @@ namespace Mivania.Dashboard.Tests
 			Assert.Equal("Clip", read.Title);
 			Assert.Equal(3, read.Components.Count);
 			Assert.Same(read.Components[2], read.Connectors[1].To.Component);
+
+			string unknown = text.Replace("DraveLin.Components.TableFeedView", "DraveLin.Components.NoSuchView");
+			Assert.Throws<InvalidDataException>(() => Nook.FromString(unknown));
 		}
 
 		[Fact]

@@ -78,12 +78,15 @@ namespace Mivania.Dashboard.Tests
 		}
 
 		[Fact]
-		public void CheckerReportsASingleInstance()
+		public void CheckerTellsTheFirstInstanceFromASecond()
 		{
 			Type checkerType = TestHome.Program.GetType("DraveLin.SingleInstanceChecker");
-			using (IDisposable checker = (IDisposable)Activator.CreateInstance(checkerType, "test-" + Guid.NewGuid().ToString("N")))
+			string id = "test-" + Guid.NewGuid().ToString("N");
+			using (IDisposable checker = (IDisposable)Activator.CreateInstance(checkerType, id))
 			{
 				Assert.True((bool)checkerType.GetProperty("IsSingleInstance").GetValue(checker));
+				using (IDisposable second = (IDisposable)Activator.CreateInstance(checkerType, id))
+					Assert.False((bool)checkerType.GetProperty("IsSingleInstance").GetValue(second));
 				int message = (int)checkerType.GetProperty("WakeupMessage").GetValue(null);
 				Assert.True(message > 0);
 			}
