@@ -32,6 +32,13 @@ namespace Mivania.Dashboard.Tests
 			first.Activate();
 			Assert.Same(first, manager.ActiveDocument);
 			Assert.False(second.Visible);
+
+			second.Text = "second";
+			TestHome.Call(typeof(Control), first.ContentWindow, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, first.ContentWindow.Width - 2, 10, 0));
+			Assert.Same(first, manager.ActiveDocument);
+			int secondTab = 2 + TextRenderer.MeasureText("one", first.ContentWindow.Font).Width + 16 + 4;
+			TestHome.Call(typeof(Control), first.ContentWindow, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, secondTab, 10, 0));
+			Assert.Same(second, manager.ActiveDocument);
 			manager.Dispose();
 		}
 
