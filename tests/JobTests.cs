@@ -244,8 +244,13 @@ namespace Mivania.Dashboard.Tests
 			Click(form, "_fileCloseMenu");
 			Assert.Equal(new[] { "First", "Second" }, Manager(form).Documents.Select(d => d.Text));
 
+			second.Nooks.Add(new Nook());
+			second.Nooks.Add(new Nook());
+			NookView[] views = Active(form).DashboardView.Controls.OfType<NookView>().ToArray();
 			Click(form, "_fileCloseMenu");
 			Assert.Equal("First", Active(form).Text);
+			Assert.Equal(2, views.Length);
+			Assert.All(views, v => Assert.True(v.IsDisposed));
 		}
 
 		[Fact]
