@@ -28,27 +28,20 @@ namespace DraveLin.Common
 		{
 			get { return _toolTip; }
 		}
-
-		/// <summary>
-		/// Throws with regexHelp as the message when value does not match regex; a null regex
-		/// accepts any text.
-		/// </summary>
-		protected static string Check(string value, string regex, string regexHelp)
-		{
-			if (regex != null && !Regex.IsMatch(value ?? "", regex))
-				throw new ArgumentException(regexHelp);
-			return value;
-		}
 	}
 
-	public class ComponentTextProperty : ComponentProperty
+	/// <summary>
+	/// A text setting checked against a regex: setting Value to text that does not match throws
+	/// with regexHelp as the message; a null regex accepts any text.
+	/// </summary>
+	public abstract class ComponentCheckedTextProperty : ComponentProperty
 	{
 		private readonly string _defaultValue;
 		private readonly string _regex;
 		private readonly string _regexHelp;
 		private string _value;
 
-		public ComponentTextProperty(string label, string toolTip, string defaultValue, string value, string regex, string regexHelp)
+		protected ComponentCheckedTextProperty(string label, string toolTip, string defaultValue, string value, string regex, string regexHelp)
 			: base(label, toolTip)
 		{
 			_defaultValue = defaultValue;
@@ -65,12 +58,25 @@ namespace DraveLin.Common
 		public string Value
 		{
 			get { return _value; }
-			set { _value = Check(value, _regex, _regexHelp); }
+			set
+			{
+				if (_regex != null && !Regex.IsMatch(value ?? "", _regex))
+					throw new ArgumentException(_regexHelp);
+				_value = value;
+			}
 		}
 
 		public override string ToString()
 		{
 			return _value ?? "";
+		}
+	}
+
+	public class ComponentTextProperty : ComponentCheckedTextProperty
+	{
+		public ComponentTextProperty(string label, string toolTip, string defaultValue, string value, string regex, string regexHelp)
+			: base(label, toolTip, defaultValue, value, regex, regexHelp)
+		{
 		}
 	}
 
@@ -78,43 +84,19 @@ namespace DraveLin.Common
 	/// A text setting edited through a MaskedTextBox. It does not derive from
 	/// ComponentTextProperty, so it gets its own editor.
 	/// </summary>
-	public class ComponentMaskedTextProperty : ComponentProperty
+	public class ComponentMaskedTextProperty : ComponentCheckedTextProperty
 	{
-		private readonly string _defaultValue;
-		private readonly string _regex;
-		private readonly string _regexHelp;
 		private readonly string _mask;
-		private string _value;
 
 		public ComponentMaskedTextProperty(string label, string toolTip, string defaultValue, string value, string regex, string regexHelp, string mask)
-			: base(label, toolTip)
+			: base(label, toolTip, defaultValue, value, regex, regexHelp)
 		{
-			_defaultValue = defaultValue;
-			_value = value;
-			_regex = regex;
-			_regexHelp = regexHelp;
 			_mask = mask;
-		}
-
-		public string DefaultValue
-		{
-			get { return _defaultValue; }
 		}
 
 		public string Mask
 		{
 			get { return _mask; }
-		}
-
-		public string Value
-		{
-			get { return _value; }
-			set { _value = Check(value, _regex, _regexHelp); }
-		}
-
-		public override string ToString()
-		{
-			return _value ?? "";
 		}
 	}
 
