@@ -16,6 +16,7 @@ namespace DraveLin.Common
 		private readonly string _name;
 		private readonly string _folder;
 		private readonly Dictionary<string, string> _values = new Dictionary<string, string>();
+		private readonly Dictionary<string, Font> _fonts = new Dictionary<string, Font>();
 
 		internal Theme(string name, string folder)
 		{
@@ -50,9 +51,18 @@ namespace DraveLin.Common
 			return string.IsNullOrEmpty(value) ? Color.Empty : ColorTranslator.FromHtml(value);
 		}
 
+		/// <summary>
+		/// The font is made once per key: nooks read their fonts on every paint.
+		/// </summary>
 		public Font GetFont(string key)
 		{
-			return (Font)TypeDescriptor.GetConverter(typeof(Font)).ConvertFromInvariantString(GetValue(key));
+			Font font;
+			if (!_fonts.TryGetValue(key, out font))
+			{
+				font = (Font)TypeDescriptor.GetConverter(typeof(Font)).ConvertFromInvariantString(GetValue(key));
+				_fonts[key] = font;
+			}
+			return font;
 		}
 
 		/// <summary>
