@@ -333,7 +333,7 @@ namespace Mivania.Dashboard.Tests
 		public void Job07_DroppedLinkBecomesAFeedNook()
 		{
 			string folder = TestHome.NewFolder();
-			string feed = TestHome.WriteFeed(folder, "dropped", "Dropped item", "Mon, 14 Dec 2026 10:00:00 GMT");
+			string feed = TestHome.WriteFeed(folder, "Dropped", "Dropped item", "Mon, 14 Dec 2026 10:00:00 GMT");
 			MainForm form = Start(SavedDashboard("Drop"));
 			DashboardView board = Active(form).DashboardView;
 			DataObject data = new DataObject();
@@ -431,7 +431,7 @@ namespace Mivania.Dashboard.Tests
 		public void Job09_NookDesignerEditsSavesAndCancels()
 		{
 			DraveLin.Common.Dashboard dashboard = SavedDashboard("Designer");
-			string feed = TestHome.WriteFeed(TestHome.NewFolder(), "designed", "A", "Mon, 14 Dec 2026 10:00:00 GMT");
+			string feed = TestHome.WriteFeed(TestHome.NewFolder(), "Designed", "A", "Mon, 14 Dec 2026 10:00:00 GMT");
 			Nook nook = FeedNook(dashboard, feed);
 			MainForm form = Start(dashboard);
 			NookView view = ViewOf(Active(form), nook);
@@ -451,7 +451,7 @@ namespace Mivania.Dashboard.Tests
 				{
 					NookDesigner canvas = Dialogs.Control<NookDesigner>(f, "_nookDesigner");
 					DataObject data = new DataObject();
-					data.SetData("UniformResourceLocator", new MemoryStream(Encoding.ASCII.GetBytes("http://127.0.0.1/feed.xml\0")));
+					data.SetData("UniformResourceLocator", new MemoryStream(Encoding.ASCII.GetBytes(new Uri(feed).AbsoluteUri + "\0")));
 					TestHome.Call(typeof(NookDesignerForm), f, "_nookDesigner_DragDrop", canvas, new DragEventArgs(data, 0, 400, 400, DragDropEffects.Link, DragDropEffects.Link));
 					FeedComponentDesignerProperties connector = new FeedComponentDesignerProperties(typeof(Connector));
 					TestHome.Call(typeof(NookDesignerForm), f, "AddItemToDesigner", connector, new Point(20, 20));
@@ -466,23 +466,45 @@ namespace Mivania.Dashboard.Tests
 			Assert.Equal("Designed", nook.Title);
 			Assert.Equal("By the designer", nook.Description);
 			Assert.Null(nook.ViewComponent);
-			Assert.Equal(new Uri("http://127.0.0.1/feed.xml"), nook.Components.OfType<RSSFeedReader>().Last().Url);
+			Assert.Equal(new Uri(feed), nook.Components.OfType<RSSFeedReader>().Last().Url);
 			Assert.Single(nook.Connectors);
 
 			dashboard.IsDirty = false;
+			int afterTextDelete = 0, afterMenuDelete = 0;
+			string titleAfterNo = null;
 			Dialogs.Answer(
 				Dialogs.With<NookDesignerForm>(f =>
 				{
-					Dialogs.Control<TextBox>(f, "_titleTextBox").Text = "Discarded";
-					Dialogs.Control<NookDesigner>(f, "_nookDesigner").SelectedComponent = nook.Components[0];
+					TextBox title = Dialogs.Control<TextBox>(f, "_titleTextBox");
+					title.Text = "Discarded";
+					NookDesigner canvas = Dialogs.Control<NookDesigner>(f, "_nookDesigner");
+					canvas.SelectedComponent = nook.Components[0];
+					title.Focus();
 					TestHome.Call(typeof(NookDesignerForm), f, "NookDesignerForm_KeyDown", f, new KeyEventArgs(Keys.Delete));
+					afterTextDelete = nook.Components.Count;
+					// The menu's Delete runs between the right button's press and release.
+					FeedComponentDesigner tile = canvas.FindDesignerFor(nook.Components[0]);
+					Invoke(tile, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
+					Invoke(tile, "deleteMenuItem_Click", null, EventArgs.Empty);
+					Invoke(tile, "OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
+					afterMenuDelete = nook.Components.Count;
+					((ToolStripButton)Dialogs.Control<ToolStrip>(f, "_toolStrip1").Items["_cancelButton"]).PerformClick();
+				}),
+				Dialogs.Click("No", "Discard all changes?"),
+				Dialogs.With<NookDesignerForm>(f =>
+				{
+					titleAfterNo = Dialogs.Control<TextBox>(f, "_titleTextBox").Text;
 					((ToolStripButton)Dialogs.Control<ToolStrip>(f, "_toolStrip1").Items["_cancelButton"]).PerformClick();
 				}),
 				Dialogs.Click("Yes", "Discard all changes?"));
 			Invoke(view, "propertiesMenuItem_Click", null, EventArgs.Empty);
 
+			Assert.Equal(2, afterTextDelete);
+			Assert.Equal(1, afterMenuDelete);
+			Assert.Equal("Discarded", titleAfterNo);
 			Assert.Equal("Designed", nook.Title);
 			Assert.Equal(2, nook.Components.Count);
+			Assert.Equal("A", nook.Components.OfType<RSSFeedReader>().First().LatestFeedDocument.Items[0].Title);
 			Assert.False(dashboard.IsDirty);
 		}
 

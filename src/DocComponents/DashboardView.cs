@@ -404,12 +404,11 @@ namespace DraveLin.DocComponents
 				if (drgevent.Data.GetDataPresent("UniformResourceLocator"))
 				{
 					MemoryStream ms = (MemoryStream)drgevent.Data.GetData("UniformResourceLocator", true);
-					// The link arrives as ASCII bytes. Nulls are removed, then the text is trimmed
-					// and lowercased. A bad link makes the Uri constructor throw, which is only
-					// traced, not shown.
+					// The link arrives as ASCII bytes. Nulls are removed, then the text is trimmed.
+					// A bad link makes the Uri constructor throw, which is only traced, not shown.
 					string url = Encoding.ASCII.GetString(ms.ToArray());
 					if (url == null) url = "";
-					else url = url.Replace("\0", "").Trim().ToLower();
+					else url = url.Replace("\0", "").Trim();
 
 					// Drop coordinates are in screen space and must be converted to client space
 					// before normalizing.

@@ -420,7 +420,8 @@ namespace DraveLin.DocComponents
         /// <param name="e"></param>
         protected override void OnMouseUp(MouseEventArgs e)
         {
-            if (_dragFrom != Point.Empty)
+            // A tile deleted from its menu while the button was down is gone from the canvas.
+            if (_dragFrom != Point.Empty && !IsDisposed)
             {
                 // Snaps to a multiple of 16 (for positions of 8 or more). Example: Left 45 gives
                 // (37 % 16) = 5, then 45 - 5 + 8 = 48. Any Left from 40 to 55 becomes 48.

@@ -705,7 +705,7 @@ namespace DraveLin.DocComponents
 					}
 					else
 					{
-						url = url.Replace("\0", "").Trim().ToLower();
+						url = url.Replace("\0", "").Trim();
 					}
 					foreach (TreeNode node in this._toolboxTreeView.Nodes[0].Nodes[2].Nodes)
 					{
@@ -726,7 +726,7 @@ namespace DraveLin.DocComponents
 
 		private void NookDesignerForm_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
-			if (e.KeyCode == Keys.Delete)
+			if (e.KeyCode == Keys.Delete && this._nookDesigner.ContainsFocus)
 			{
 				if (this._nookDesigner.SelectedComponent != null)
 				{
@@ -745,7 +745,6 @@ namespace DraveLin.DocComponents
 		private void _cancelButton_Click(object sender, EventArgs e)
 		{
 			this.DialogResult = DialogResult.Cancel;
-			this.Close();
 		}
 
 		private void _restoreDefaultsButton_Click(object sender, EventArgs e)
@@ -789,8 +788,10 @@ namespace DraveLin.DocComponents
 				{
 					if (Math.Abs(_dragFrom.Y - e.Y) > SystemInformation.DoubleClickSize.Height)
 					{
-						// Finally, do the drag ...
-						this.DoDragDrop(_dragItem, DragDropEffects.Copy);
+						// Finally, do the drag, cleared first so moves during the drag don't start another ...
+						object item = _dragItem;
+						_dragItem = null;
+						this.DoDragDrop(item, DragDropEffects.Copy);
 					}
 				}
 			}

@@ -59,6 +59,8 @@ namespace DraveLin.DocComponents
 			_nook.CopyProperties(backup);
 			if (_nook.Owner != null)
 				_nook.Owner.IsDirty = _wasDashboardDirty;
+			// The restored components are fresh copies that hold no data yet.
+			_nook.RefreshData();
 		}
 
 		private void InitializeComponent()
