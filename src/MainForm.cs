@@ -45,11 +45,13 @@ namespace DraveLin {
 
         private void MainForm_Load(object sender, EventArgs e) {
             try {
+                LogForm logForm = null;
                 foreach(string s in Environment.GetCommandLineArgs()) {
-                    // The "/viewlogs" switch is matched trimmed and case-insensitively. It opens
-                    // the log window before any dashboard loads.
+                    // The "/viewlogs" switch is matched trimmed and case-insensitively. It creates
+                    // the log window, which records from then on, before any dashboard loads; the
+                    // window is shown once the splash is closed.
                     if(!string.IsNullOrEmpty(s) && s.Trim().ToLower() == "/viewlogs") {
-                        this._optionsViewLogMenu_Click(this, EventArgs.Empty);
+                        logForm = new LogForm();
                         break;
                     }
                 }
@@ -90,6 +92,9 @@ namespace DraveLin {
                 this.Activate();
 
                 Splasher.Close();
+                if(logForm != null) {
+                    logForm.Show();
+                }
 
             } catch(Exception ex) {
                 MivaniaUtils.ShowErrorMessage(this.GetType(), "MainForm_Load", ex);
