@@ -263,6 +263,8 @@ namespace DraveLin.Common
 			XmlDocument doc = new XmlDocument();
 			doc.Load(path);
 			XmlElement e = doc.DocumentElement;
+			if (e.Name != "Dashboard")
+				throw new InvalidDataException(path + " is not a dashboard: its root element is <" + e.Name + ">, not <Dashboard>.");
 			Dashboard dashboard = new Dashboard(e.GetAttribute("Title"));
 			dashboard._description = e.GetAttribute("Description");
 			dashboard._isLocked = e.GetAttribute("IsLocked") == "true";

@@ -49,7 +49,8 @@ namespace DraveLin.Components
 		private static ComponentProperty[] NewColumnItem(string header, string field)
 		{
 			return new ComponentProperty[] {
-				new ComponentTextProperty("Header", "The column's header text.", "Title", header, null, null),
+				new ComponentTextProperty("Header", "The column's header text.", "Title", header,
+					@"^[^|]*$", "The column header cannot hold a |, which separates the columns in nook files."),
 				new ComponentDropDownProperty("Field", "The item field the column shows.", "title", field, FIELDS)
 			};
 		}

@@ -60,15 +60,18 @@ namespace Mivania.Dashboard.Tests
 			ComponentListProperty columns = (ComponentListProperty)settings[0];
 			columns.Value.RemoveAt(1);
 			ComponentProperty[] added = columns.CreateNewItem();
-			((ComponentTextProperty)added[0]).Value = "Link";
+			Assert.Equal("The column header cannot hold a |, which separates the columns in nook files.",
+				Assert.Throws<ArgumentException>(() => ((ComponentTextProperty)added[0]).Value = "News|Title").Message);
+			((ComponentTextProperty)added[0]).Value = "News";
 			((ComponentDropDownProperty)added[1]).Value = "link";
 			view.Settings = settings;
 			TestHome.Call(typeof(FeedComponent), view, "Receive", document, null);
 
-			Assert.Equal(new[] { "Title", "Link" }, table.Columns.Cast<ColumnHeader>().Select(c => c.Text));
+			Assert.Equal(new[] { "Title", "News" }, table.Columns.Cast<ColumnHeader>().Select(c => c.Text));
 			Assert.Equal("Hello", table.Items[0].SubItems[0].Text);
 			Assert.Equal("http://127.0.0.1/h", table.Items[0].SubItems[1].Text);
-			Assert.Equal("Title=title|Link=link", view.Columns);
+			Assert.Equal("Title=title|News=link", view.Columns);
+			Assert.Equal(view.Columns, ((TableFeedView)Nook.FromString(nook.ToString()).ViewComponent).Columns);
 			table.Dispose();
 		}
 

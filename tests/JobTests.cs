@@ -215,6 +215,17 @@ namespace Mivania.Dashboard.Tests
 			Assert.Equal("Recent4", Active(form).Text);
 			Assert.Equal(2, Manager(form).Documents.Length);
 
+			// Well-formed XML of another kind is refused with an error box and left as it was.
+			string foreign = Path.Combine(TestHome.NewFolder(), "foo.dash");
+			File.WriteAllText(foreign, "<Foo/>");
+			Invoke(form, "BuildRecentFileList", foreign);
+			Dialogs.Answer(Dialogs.Click("OK", foreign + " is not a dashboard: its root element is <Foo>, not <Dashboard>."));
+			Find(form.MainMenuStrip.Items, "_fileRecentMenu").DropDownItems[0].PerformClick();
+			Assert.Equal(2, Manager(form).Documents.Length);
+			// The error box's exception is traced as well; it is the one expected here.
+			while (_trace.Read() != null) { }
+			Assert.Equal("<Foo/>", File.ReadAllText(foreign));
+
 			string nookFile = Path.Combine(TestHome.NewFolder(), "one.nook");
 			Nook saved = new Nook();
 			saved.Title = "Saved nook";

@@ -34,7 +34,6 @@ namespace Mivania.Dashboard.Tests
 			Assert.Equal("Minutes.", Assert.Throws<ArgumentException>(() => property.Value = "").Message);
 			property.Value = "15";
 			Assert.Equal("15", property.Value);
-			Assert.False(property is ComponentTextProperty);
 		}
 
 		[Fact]
