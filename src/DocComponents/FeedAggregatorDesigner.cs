@@ -18,7 +18,7 @@ namespace DraveLin.DocComponents
 		/// Creates a new <see cref="FeedAggregatorDesigner"/> object.
 		/// </summary>
 		public FeedAggregatorDesigner()
-			: this(new DummyFeedComponent())
+			: this(new DummyFeedAggregator())
 		{
 		}
 		
@@ -284,5 +284,13 @@ namespace DraveLin.DocComponents
 		private Label _titleLabel;
 		private Panel _iconPanel;
 		#endregion
+
+		/// <summary>
+		/// Placeholder aggregator for the parameterless constructor; not public, so it stays out of
+		/// the toolbox.
+		/// </summary>
+		private class DummyFeedAggregator : FeedAggregator
+		{
+		}
 	}
 }

@@ -188,36 +188,33 @@ namespace DraveLin.DocComponents
             }
 
             SetColor();
+            base.OnLoad(e);
         }
 
         private void child_MouseDown(object sender, MouseEventArgs e)
         {
-            e.Location.Offset(((Control)sender).Location);
-            OnMouseDown(e);
+            OnMouseDown(new MouseEventArgs(e.Button, e.Clicks, e.X + ((Control)sender).Left, e.Y + ((Control)sender).Top, e.Delta));
         }
 
         private void child_MouseMove(object sender, MouseEventArgs e)
         {
-            e.Location.Offset(((Control)sender).Location);
-            OnMouseMove(e);
+            OnMouseMove(new MouseEventArgs(e.Button, e.Clicks, e.X + ((Control)sender).Left, e.Y + ((Control)sender).Top, e.Delta));
         }
 
         private void child_MouseUp(object sender, MouseEventArgs e)
         {
-            e.Location.Offset(((Control)sender).Location);
-            OnMouseUp(e);
+            OnMouseUp(new MouseEventArgs(e.Button, e.Clicks, e.X + ((Control)sender).Left, e.Y + ((Control)sender).Top, e.Delta));
         }
 
         private void child_MouseDoubleClick(object sender, MouseEventArgs e)
         {
-            e.Location.Offset(((Control)sender).Location);
-            OnMouseDoubleClick(e);
+            OnMouseDoubleClick(new MouseEventArgs(e.Button, e.Clicks, e.X + ((Control)sender).Left, e.Y + ((Control)sender).Top, e.Delta));
         }
 
         private void child_MouseClick(object sender, MouseEventArgs e)
         {
             if (_menu != null && e.Button == MouseButtons.Right)
-                _menu.Show(this, e.Location);
+                _menu.Show((Control)sender, e.Location);
         }
 
         /// <summary>

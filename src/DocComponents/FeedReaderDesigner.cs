@@ -34,7 +34,7 @@ namespace DraveLin.DocComponents
         /// Default constructor
         /// </summary>
         public FeedReaderDesigner()
-            : this(new DummyFeedComponent())
+            : this(new DummyFeedReader())
         {
         }
 
@@ -221,5 +221,17 @@ namespace DraveLin.DocComponents
         }
 
         #endregion
+
+        /// <summary>
+        /// Placeholder reader for the parameterless constructor; not public, so it stays out of
+        /// the toolbox. It has no URL, so it never reads.
+        /// </summary>
+        private class DummyFeedReader : FeedReader
+        {
+            protected override PffDocument Read(Uri url)
+            {
+                return new PffDocument();
+            }
+        }
     }
 }

@@ -27,7 +27,7 @@ namespace DraveLin.DocComponents
 		/// component.
 		/// </summary>
 		public FeedViewDesigner()
-			: this(new DummyFeedComponent())
+			: this(new DummyFeedView())
 		{ }
 
 		public FeedViewDesigner(FeedComponent component)
@@ -127,6 +127,22 @@ namespace DraveLin.DocComponents
 			resources.ApplyResources(this, "$this");
 			this.ResumeLayout(false);
 
+		}
+
+		/// <summary>
+		/// Placeholder view for the parameterless constructor; not public, so it stays out of the
+		/// toolbox.
+		/// </summary>
+		private class DummyFeedView : FeedView
+		{
+			protected override Control NewViewControl()
+			{
+				return new Control();
+			}
+
+			protected override void UpdateViewControl(Control control)
+			{
+			}
 		}
 	}
 }

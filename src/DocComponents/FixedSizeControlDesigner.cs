@@ -10,9 +10,9 @@ namespace DraveLin.DocComponents
 		/// </summary>
 		public override SelectionRules SelectionRules
 		{
-			// Returning only Moveable hides the resize grips, so the control can be dragged but
-			// never resized.
-			get { return SelectionRules.Moveable; }
+			// Returning Moveable without the sizing rules hides the resize grips, so the control can be
+			// dragged but never resized; Visible lets the selection be drawn.
+			get { return SelectionRules.Moveable | SelectionRules.Visible; }
 		}
 	}
 }

@@ -55,6 +55,8 @@ namespace DraveLin.DocComponents
                     _nook.ComponentRemoved -= this._nook_ComponentRemoved;
                     _nook.ConnectorAdded -= this._nook_ConnectorAdded;
                     _nook.ConnectorRemoved -= this._nook_ConnectorRemoved;
+                    // The selection belongs to the old nook's designers.
+                    Deselect();
                     // need to remove designers that exist
                     foreach (Control ctl in new System.Collections.ArrayList(this.Controls))
                         ctl.Dispose();
@@ -185,6 +187,9 @@ namespace DraveLin.DocComponents
             FeedComponentDesigner fc = FindDesignerFor(e.Component);
             if (fc == null)
                 return;
+            // As for connectors, a removed component is no longer the selection.
+            if (SelectedComponent == e.Component)
+                Deselect();
             fc.UnplugAll();
 
             this.Controls.Remove(fc);

@@ -618,8 +618,8 @@ namespace DraveLin.DocComponents
 				this._toolboxImageList.Images.Add(componentProperties.Name, componentProperties.Icon);
 				result.ImageKey = componentProperties.Name;
 				result.SelectedImageKey = componentProperties.Name;
-				result.Tag = componentProperties;
 			}
+			result.Tag = componentProperties;
 			return result;
 		}
 
@@ -707,12 +707,14 @@ namespace DraveLin.DocComponents
 					{
 						url = url.Replace("\0", "").Trim();
 					}
+					// A bad link throws here, before a reader is added.
+					Uri uri = new Uri(url);
 					foreach (TreeNode node in this._toolboxTreeView.Nodes[0].Nodes[2].Nodes)
 					{
 						if (node.Text.StartsWith("RSS"))
 						{
 							object newItem = AddItemToDesigner((FeedComponentDesignerProperties)node.Tag, this._nookDesigner.PointToClient(new Point(e.X - 16, e.Y - 16)));
-							((FeedReader)newItem).SetUrl(new Uri(url));
+							((FeedReader)newItem).SetUrl(uri);
 							break;
 						}
 					}
@@ -781,18 +783,16 @@ namespace DraveLin.DocComponents
 		private void _toolboxTreeView_MouseMove(object sender, MouseEventArgs e)
 		{
 			// If the drag source has an item to drag, we have to test for a mouse movement that 
-			// exceeds the system set movement threshold.  Below checks this vertically and horizontally.
-			if (_dragItem != null)
+			// exceeds the system set movement threshold, horizontally or vertically, with the button held.
+			if (_dragItem != null && e.Button == MouseButtons.Left)
 			{
-				if (Math.Abs(_dragFrom.X - e.X) > SystemInformation.DoubleClickSize.Width)
+				if (Math.Abs(_dragFrom.X - e.X) > SystemInformation.DoubleClickSize.Width
+					|| Math.Abs(_dragFrom.Y - e.Y) > SystemInformation.DoubleClickSize.Height)
 				{
-					if (Math.Abs(_dragFrom.Y - e.Y) > SystemInformation.DoubleClickSize.Height)
-					{
-						// Finally, do the drag, cleared first so moves during the drag don't start another ...
-						object item = _dragItem;
-						_dragItem = null;
-						this.DoDragDrop(item, DragDropEffects.Copy);
-					}
+					// Finally, do the drag, cleared first so moves during the drag don't start another ...
+					object item = _dragItem;
+					_dragItem = null;
+					this.DoDragDrop(item, DragDropEffects.Copy);
 				}
 			}
 		}
@@ -813,8 +813,8 @@ namespace DraveLin.DocComponents
 			 else
 			 {
 				// We changed our mind, best let the nook restore from the xml.
-				RestoreNookForm restore = new RestoreNookForm(this._nookDesigner.Nook, _backupNookXml, _isDashboardDirty);
-				restore.ShowDialog();
+				using (RestoreNookForm restore = new RestoreNookForm(this._nookDesigner.Nook, _backupNookXml, _isDashboardDirty))
+					restore.ShowDialog();
 				e.Cancel = false;
 				return;
 			 }
