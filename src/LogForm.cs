@@ -47,7 +47,10 @@ namespace DraveLin
         /// </summary>
         ~LogForm()
         {
-            StopListening();
+            // The finalizer thread may not touch the controls or the timer, nor switch tracing
+            // off for other windows, so only this form's listener is taken out.
+            if (_listener != null)
+                Trace.Listeners.Remove(_listener);
         }
 
 		#endregion Constructors 

@@ -225,22 +225,24 @@ namespace DraveLin {
                         }
                     }
 
-                    SaveFileDialog sfd = new SaveFileDialog();
-                    sfd.Title = string.Format(Properties.Resources.SaveDashboardDialogTitle, dashboard.Title);
-                    sfd.DefaultExt = "dash";
-                    sfd.Filter = Properties.Resources.SaveDashboardDialogFilter;
-                    if(filePath == null) {
-                        // The default name is the dashboard title in the user's documents folder.
-                        // DefaultExt adds ".dash" when the user types no extension.
-                        sfd.FileName = System.IO.Path.Combine(Program.GetMyMivaniaDocsDirectory(), dashboard.Title);
-                    } else {
-                        sfd.FileName = filePath;
+                    using(SaveFileDialog sfd = new SaveFileDialog()) {
+                        sfd.Title = string.Format(Properties.Resources.SaveDashboardDialogTitle, dashboard.Title);
+                        sfd.DefaultExt = "dash";
+                        sfd.Filter = Properties.Resources.SaveDashboardDialogFilter;
+                        if(filePath == null) {
+                            // The default name is the dashboard title in the user's documents folder,
+                            // with underscores for characters a file name cannot hold. DefaultExt adds
+                            // ".dash" when the user types no extension.
+                            sfd.FileName = System.IO.Path.Combine(Program.GetMyMivaniaDocsDirectory(), string.Join("_", dashboard.Title.Split(System.IO.Path.GetInvalidFileNameChars())));
+                        } else {
+                            sfd.FileName = filePath;
+                        }
+                        sfd.OverwritePrompt = true;
+                        if(sfd.ShowDialog() == DialogResult.Cancel) {
+                            return false;
+                        }
+                        filePath = sfd.FileName;
                     }
-                    sfd.OverwritePrompt = true;
-                    if(sfd.ShowDialog() == DialogResult.Cancel) {
-                        return false;
-                    }
-                    filePath = sfd.FileName;
                 }
 
                 using(new WaitCursor()) {
@@ -256,49 +258,50 @@ namespace DraveLin {
 
         private void _fileOpenMenu_Click(object sender, EventArgs e) {
             try {
-                OpenFileDialog ofd = new OpenFileDialog();
-                ofd.Title = Properties.Resources.OpenFileDialogTitle;
-                ofd.Filter = Properties.Resources.OpenFileDialogFilter;
-                ofd.Multiselect = false;
-                ofd.ShowReadOnly = true;
-                ofd.CheckFileExists = true;
-                if(ofd.ShowDialog() == DialogResult.Cancel) {
-                    return;
-                }
-
-                // Any path ending in "nook", in any case, is loaded as a single panel into the
-                // active dashboard. A new dashboard is created if none is open.
-                if(ofd.FileName.ToLower().EndsWith("nook")) {
-                    DashboardDoc doc = (DashboardDoc)this._dockManager1.ActiveDocument;
-                    if(doc == null) {
-                        doc = new DashboardDoc(new Dashboard("Dashboard1"));
-                        doc.Show(this._dockManager1);
+                using(OpenFileDialog ofd = new OpenFileDialog()) {
+                    ofd.Title = Properties.Resources.OpenFileDialogTitle;
+                    ofd.Filter = Properties.Resources.OpenFileDialogFilter;
+                    ofd.Multiselect = false;
+                    ofd.ShowReadOnly = true;
+                    ofd.CheckFileExists = true;
+                    if(ofd.ShowDialog() == DialogResult.Cancel) {
+                        return;
                     }
 
-                    Nook nook = Nook.FromFile(ofd.FileName);
-                    doc.DashboardView.Dashboard.Nooks.Add(nook);
-                } else {
-                    // Paths are compared case-insensitively. An already-open dashboard is brought
-                    // to the front instead of being loaded twice.
-                    foreach(DashboardDoc doc in this._dockManager1.Contents) {
-                        if(doc.DashboardView.Dashboard.SavedFilePath != null && doc.DashboardView.Dashboard.SavedFilePath.ToLower() == ofd.FileName.ToLower()) {
-                            doc.ContentWindow.ActiveContent = doc;
-                            return;
+                    // Any path ending in "nook", in any case, is loaded as a single panel into the
+                    // active dashboard. A new dashboard is created if none is open.
+                    if(ofd.FileName.ToLower().EndsWith("nook")) {
+                        DashboardDoc doc = (DashboardDoc)this._dockManager1.ActiveDocument;
+                        if(doc == null) {
+                            doc = new DashboardDoc(new Dashboard("Dashboard1"));
+                            doc.Show(this._dockManager1);
                         }
+
+                        Nook nook = Nook.FromFile(ofd.FileName);
+                        doc.DashboardView.Dashboard.Nooks.Add(nook);
+                    } else {
+                        // Paths are compared case-insensitively. An already-open dashboard is brought
+                        // to the front instead of being loaded twice.
+                        foreach(DashboardDoc doc in this._dockManager1.Contents) {
+                            if(doc.DashboardView.Dashboard.SavedFilePath != null && doc.DashboardView.Dashboard.SavedFilePath.ToLower() == ofd.FileName.ToLower()) {
+                                doc.ContentWindow.ActiveContent = doc;
+                                return;
+                            }
+                        }
+
+                        Dashboard dashboard = Dashboard.FromFile(ofd.FileName);
+                        DashboardDoc doc2 = new DashboardDoc(dashboard);
+                        doc2.Show(this._dockManager1);
+
+                        // Only dashboard files enter the recent list, not single nooks.
+                        this.BuildRecentFileList(ofd.FileName);
                     }
 
-                    Dashboard dashboard = Dashboard.FromFile(ofd.FileName);
-                    DashboardDoc doc2 = new DashboardDoc(dashboard);
-                    doc2.Show(this._dockManager1);
-
-                    // Only dashboard files enter the recent list, not single nooks.
-                    this.BuildRecentFileList(ofd.FileName);
-                }
-
-                Application.DoEvents();
-                DashboardDoc activeDoc = (DashboardDoc)this._dockManager1.ActiveDocument;
-                if(activeDoc != null) {
-                    activeDoc.DashboardView.Dashboard.RefreshData();
+                    Application.DoEvents();
+                    DashboardDoc activeDoc = (DashboardDoc)this._dockManager1.ActiveDocument;
+                    if(activeDoc != null) {
+                        activeDoc.DashboardView.Dashboard.RefreshData();
+                    }
                 }
             } catch(Exception ex) {
                 MivaniaUtils.ShowErrorMessage(this.GetType(), "_fileOpenMenu_Click", ex);
@@ -313,7 +316,10 @@ namespace DraveLin {
                 userSettings.LoadedDashboards.Clear();
 
                 foreach(DashboardDoc doc in this._dockManager1.Documents) {
-                    userSettings.LoadedDashboards.Add(doc.DashboardView.Dashboard.SavedFilePath);
+                    // A never-saved dashboard is recorded below, once it is saved while closing.
+                    if(doc.DashboardView.Dashboard.SavedFilePath != null) {
+                        userSettings.LoadedDashboards.Add(doc.DashboardView.Dashboard.SavedFilePath);
+                    }
                 }
 
                 if(this._dockManager1.ActiveDocument != null) {
@@ -327,7 +333,13 @@ namespace DraveLin {
                 // snapshot copy rather than the live collection.
                 while(docList.Count > 0) {
                     DashboardDoc doc = (DashboardDoc)docList[0];
+                    Dashboard dashboard = doc.DashboardView.Dashboard;
+                    bool neverSaved = dashboard.SavedFilePath == null;
                     doc.Close();
+                    if(neverSaved && dashboard.SavedFilePath != null) {
+                        userSettings.LoadedDashboards.Add(dashboard.SavedFilePath);
+                        UserSettings.Save();
+                    }
                     docList.RemoveAt(0);
                 }
 
@@ -425,8 +437,9 @@ namespace DraveLin {
         }
 
         private void _helpAboutMenu_Click(object sender, EventArgs e) {
-            AboutBox form = new AboutBox();
-            form.ShowDialog();
+            using(AboutBox form = new AboutBox()) {
+                form.ShowDialog();
+            }
         }
 
         private void _fileCloseMenu_Click(object sender, EventArgs e) {

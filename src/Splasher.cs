@@ -42,6 +42,10 @@ namespace DraveLin
             _splashThread.IsBackground = true;
             _splashThread.SetApartmentState(ApartmentState.STA);
             _splashThread.Start();
+            // Waits until the splash thread has created the window of its form, so Status and
+            // Close reach the form on screen rather than the one made before it.
+            while (_splashForm == null || !_splashForm.IsHandleCreated)
+                Thread.Sleep(10);
         }
 
         private static void ShowThread()

@@ -160,6 +160,12 @@ namespace Mivania.Dashboard.Tests
 			Assert.Equal(2, Manager(second).Documents.Length);
 			Assert.Equal("Sample", Active(second).Text);
 			Assert.Equal("Preparing Active Doc and Menu...", Splasher.Status);
+
+			// A start that closes the splash at once leaves no splash on screen.
+			Splasher.ShowForm();
+			Splasher.Close();
+			System.Threading.Thread.Sleep(1000);
+			Assert.DoesNotContain(Application.OpenForms.Cast<Form>().ToArray(), f => f is SplashForm);
 		}
 
 		[Fact]

@@ -52,7 +52,13 @@ namespace DraveLin.DocManager {
 			}
 							
 			IntPtr dc = User32.GetDC(IntPtr.Zero);
-			Gdi32.SelectClipRgn(dc, region.GetHrgn(Graphics.FromHdc(dc)));
+			IntPtr hrgn;
+			using(Graphics g = Graphics.FromHdc(dc)) {
+				hrgn = region.GetHrgn(g);
+			}
+			// The DC keeps its own copy of the clip region, so the handle is freed at once.
+			Gdi32.SelectClipRgn(dc, hrgn);
+			region.ReleaseHrgn(hrgn);
 			Win32.RECT clipBox = new Win32.RECT(); 
 			Gdi32.GetClipBox(dc, ref clipBox);
 					
