@@ -73,10 +73,10 @@ namespace DraveLin.DocComponents
 
       private void _changePanel_MouseClick(object sender, MouseEventArgs e)
       {
-         ComponentListPropertyForm form = new ComponentListPropertyForm(_listProperty);
          // ShowDialog is modal, so the count below is refreshed only after the dialog closes,
          // whatever result the dialog returns.
-         form.ShowDialog();
+         using (ComponentListPropertyForm form = new ComponentListPropertyForm(_listProperty))
+            form.ShowDialog();
 
          _listCountTextBox.Text = string.Format(_listProperty.ListCountStringFormat,
                                                 _listProperty.Value.Count);

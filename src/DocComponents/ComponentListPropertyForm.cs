@@ -187,6 +187,8 @@ namespace DraveLin.DocComponents
             // Property controls are stacked from y = 1 with a 2-pixel gap and a minimum width of
             // 335, and they stretch with the panel.
             int y = 1;
+            foreach (Control c in new System.Collections.ArrayList(_itemSettingsPanel.Controls))
+                c.Dispose();
             _itemSettingsPanel.Controls.Clear();
             foreach (ComponentProperty prop in _listProperty.Value[selectedIndex])
             {

@@ -127,19 +127,22 @@ namespace DraveLin.DocComponents
 					{
 						return false;
 					}
-					SaveFileDialog sfd = new SaveFileDialog();
-					sfd.Title = string.Format(
-						Resources.SaveDashboardDialogTitle, dashboard.Title);
-					sfd.DefaultExt = "dash";
-					sfd.Filter = Resources.SaveDashboardDialogFilter;
-					if (null == savedFilePath)
-						sfd.FileName = Path.Combine(Program.GetMyMivaniaDocsDirectory(), dashboard.Title);
-					else
-						sfd.FileName = savedFilePath;
-					sfd.OverwritePrompt = true;
-					if (DialogResult.Cancel == sfd.ShowDialog())
-						return false;
-					savedFilePath = sfd.FileName;
+					using (SaveFileDialog sfd = new SaveFileDialog())
+					{
+						sfd.Title = string.Format(
+							Resources.SaveDashboardDialogTitle, dashboard.Title);
+						sfd.DefaultExt = "dash";
+						sfd.Filter = Resources.SaveDashboardDialogFilter;
+						// Characters a file name cannot hold become underscores in the proposed name.
+						if (null == savedFilePath)
+							sfd.FileName = Path.Combine(Program.GetMyMivaniaDocsDirectory(), string.Join("_", dashboard.Title.Split(Path.GetInvalidFileNameChars())));
+						else
+							sfd.FileName = savedFilePath;
+						sfd.OverwritePrompt = true;
+						if (DialogResult.Cancel == sfd.ShowDialog())
+							return false;
+						savedFilePath = sfd.FileName;
+					}
 				}
 
 				using (new WaitCursor())

@@ -83,7 +83,7 @@ namespace DraveLin.DocComponents
 
 		public bool IsLocked
 		{
-			get { return _dashboard.IsLocked; }
+			get { return _dashboard != null && _dashboard.IsLocked; }
 			set
 			{
 				// LockedChanged fires only on a real change, and the setter does nothing while no
@@ -315,12 +315,13 @@ namespace DraveLin.DocComponents
 
 		private void themesMenuItem_Click(object sender, EventArgs e)
 		{
-			ThemesForm form = new ThemesForm(_dashboard.ActiveThemeName);
-
-			if(form.ShowDialog() == DialogResult.OK)
+			using (ThemesForm form = new ThemesForm(_dashboard.ActiveThemeName))
 			{
-				if(form.SelectedThemeName != null)
-					_dashboard.ActiveThemeName = form.SelectedThemeName;
+				if(form.ShowDialog() == DialogResult.OK)
+				{
+					if(form.SelectedThemeName != null)
+						_dashboard.ActiveThemeName = form.SelectedThemeName;
+				}
 			}
 		}
 

@@ -54,7 +54,7 @@ namespace DraveLin.DocComponents
 
 		protected Rectangle BodyRect {
 			get {
-				return new Rectangle(0, Height - FOOTER_HEIGHT, Width, Height - FOOTER_HEIGHT);
+				return new Rectangle(0, HEADER_HEIGHT, Width, Height - HEADER_HEIGHT - FOOTER_HEIGHT);
 			}
 		}
 
@@ -337,9 +337,9 @@ namespace DraveLin.DocComponents
 		{
 			FeedView viewComponent = _nook.FindFeedViewComponent();
 			if (_nook.HasErrors && (viewComponent != null) && (viewComponent.LatestFeedDocument != null)) {
-				FeedInspectorForm errorsDlg = new FeedInspectorForm(_nook.Title,
-					viewComponent.LatestFeedDocument.Errors);
-				errorsDlg.ShowDialog();
+				using (FeedInspectorForm errorsDlg = new FeedInspectorForm(_nook.Title,
+					viewComponent.LatestFeedDocument.Errors))
+					errorsDlg.ShowDialog();
 			}
 		}
 

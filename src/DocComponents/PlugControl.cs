@@ -158,6 +158,7 @@ namespace DraveLin.DocComponents
         {
             // Keeps the control's region in step with its size.
             UpdateRegion();
+            base.OnResize(e);
         }
 
         protected override void OnPaintBackground(PaintEventArgs e)
