@@ -191,24 +191,33 @@ namespace DraveLin.DocComponents
             base.OnLoad(e);
         }
 
+        /// <summary>
+        /// A child's mouse event moved from the child's coordinates into this control's.
+        /// </summary>
+        private static MouseEventArgs InDesignerCoordinates(object sender, MouseEventArgs e)
+        {
+            Control child = (Control)sender;
+            return new MouseEventArgs(e.Button, e.Clicks, e.X + child.Left, e.Y + child.Top, e.Delta);
+        }
+
         private void child_MouseDown(object sender, MouseEventArgs e)
         {
-            OnMouseDown(new MouseEventArgs(e.Button, e.Clicks, e.X + ((Control)sender).Left, e.Y + ((Control)sender).Top, e.Delta));
+            OnMouseDown(InDesignerCoordinates(sender, e));
         }
 
         private void child_MouseMove(object sender, MouseEventArgs e)
         {
-            OnMouseMove(new MouseEventArgs(e.Button, e.Clicks, e.X + ((Control)sender).Left, e.Y + ((Control)sender).Top, e.Delta));
+            OnMouseMove(InDesignerCoordinates(sender, e));
         }
 
         private void child_MouseUp(object sender, MouseEventArgs e)
         {
-            OnMouseUp(new MouseEventArgs(e.Button, e.Clicks, e.X + ((Control)sender).Left, e.Y + ((Control)sender).Top, e.Delta));
+            OnMouseUp(InDesignerCoordinates(sender, e));
         }
 
         private void child_MouseDoubleClick(object sender, MouseEventArgs e)
         {
-            OnMouseDoubleClick(new MouseEventArgs(e.Button, e.Clicks, e.X + ((Control)sender).Left, e.Y + ((Control)sender).Top, e.Delta));
+            OnMouseDoubleClick(InDesignerCoordinates(sender, e));
         }
 
         private void child_MouseClick(object sender, MouseEventArgs e)
