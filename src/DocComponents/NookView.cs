@@ -196,6 +196,9 @@ namespace DraveLin.DocComponents
 			if (_nook != null) {
 				this.Nook = null;
 			}
+			if (disposing) {
+				_menu.Dispose();
+			}
 
 			base.Dispose(disposing);
 		}
