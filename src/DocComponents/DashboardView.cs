@@ -136,6 +136,7 @@ namespace DraveLin.DocComponents
 				{
 					components.Dispose();
 				}
+				_menu.Dispose();
 				if (_dashboard != null)
 				{
 					// Goes through the setter so the dashboard's events are unhooked and stop
