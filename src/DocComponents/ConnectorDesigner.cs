@@ -75,8 +75,7 @@ namespace DraveLin.DocComponents {
             _adjs = (ConnectorAdjustments)connector.Adjustments;
             if (_adjs == null) {
                 _adjs = new ConnectorAdjustments();
-                Point fromPoint = _connector.DefaultFromPoint;
-                if (!fromPoint.IsEmpty)
+                if (!_connector.DefaultFromPoint.IsEmpty)
                     _adjs.FromPoint = _connector.DefaultFromPoint;
                 if (!_connector.DefaultToPoint.IsEmpty)
                     _adjs.ToPoint = _connector.DefaultToPoint;
@@ -150,8 +149,7 @@ namespace DraveLin.DocComponents {
                 // Invalidates both before and after the change so the old path and the new path
                 // both get repainted.
                 Invalidate();
-                Point adjsFromPoint = _adjs.FromPoint;
-                if (!adjsFromPoint.IsEmpty)
+                if (!_adjs.FromPoint.IsEmpty)
                     _adjs.VBarFrom -= (from.X - _adjs.FromPoint.X);
                 _adjs.FromPoint = from;
                 AdjustHBarTo();
@@ -162,8 +160,7 @@ namespace DraveLin.DocComponents {
             // ----------------
             if (to != _adjs.ToPoint) {
                 Invalidate();
-                Point adjsToPoint = _adjs.ToPoint;
-                if (!adjsToPoint.IsEmpty)
+                if (!_adjs.ToPoint.IsEmpty)
                     _adjs.HBarTo += (_adjs.ToPoint.Y - to.Y);
                 _adjs.ToPoint = to;
                 AdjustHBarTo();
@@ -200,9 +197,8 @@ namespace DraveLin.DocComponents {
         /// route; From.Y=150 does not.
         /// </summary>
         private void AdjustRoute() {
-            Point ptFrom = _adjs.FromPoint;
             // Try the single line option first.
-            if (ptFrom.Y >= _adjs.ToPoint.Y + 64) {
+            if (_adjs.FromPoint.Y >= _adjs.ToPoint.Y + 64) {
                 //       |
                 //       |
                 //       |
@@ -293,41 +289,32 @@ namespace DraveLin.DocComponents {
         /// the press is not on the draggable bar.
         /// </summary>
         public Adjuster AdjustFrom(Point adjustFrom) {
-            ConnectorDesigner.Adjuster vAdjuster = null;
-            ConnectorDesigner.Adjuster hAdjuster = null;
-
             Point[] path = GetPath();
-            int adj2 = _adjs.VBarFrom;
-            int adj3 = _adjs.HBarTo;
+            int startVBarFrom = _adjs.VBarFrom;
+            int startHBarTo = _adjs.HBarTo;
 
             if (_adjs.SegmentCount == ConnectorSegmentCount.Single) {
                 Rectangle rect = RectangleAroundLine(path[1], path[2]);
                 if (rect.Contains(adjustFrom)) {
-                    if (hAdjuster == null) {
-                        hAdjuster = (Point adjustTo) => {
-                            Invalidate();
-                            // Clamps after every step, so dragging past either stub stops the bar
-                            // at the limit.
-                            _adjs.HBarTo = adj3 + (adjustTo.Y - adjustFrom.Y);
-                            AdjustHBarTo();
-                            AdjustRoute();
-                            Invalidate();
-                        };
-                    }
-                    return hAdjuster;
+                    return (Point adjustTo) => {
+                        Invalidate();
+                        // Clamps after every step, so dragging past either stub stops the bar
+                        // at the limit.
+                        _adjs.HBarTo = startHBarTo + (adjustTo.Y - adjustFrom.Y);
+                        AdjustHBarTo();
+                        AdjustRoute();
+                        Invalidate();
+                    };
                 }
             } else {
                 Rectangle rect = RectangleAroundLine(path[2], path[3]);
                 if (rect.Contains(adjustFrom)) {
-                    if (vAdjuster == null) {
-                        vAdjuster = (Point adjustTo) => {
-                            Invalidate();
-                            _adjs.VBarFrom = adj2 + (adjustTo.X - adjustFrom.X);
-                            AdjustRoute();
-                            Invalidate();
-                        };
-                    }
-                    return vAdjuster;
+                    return (Point adjustTo) => {
+                        Invalidate();
+                        _adjs.VBarFrom = startVBarFrom + (adjustTo.X - adjustFrom.X);
+                        AdjustRoute();
+                        Invalidate();
+                    };
                 }
             }
             return null;

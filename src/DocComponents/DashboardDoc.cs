@@ -89,7 +89,6 @@ namespace DraveLin.DocComponents
 
 		private void DashboardDoc_FormClosing(object sender, FormClosingEventArgs e)
 		{
-			Dashboard dashboad = _dashboardView1.Dashboard;
 			// A failed or cancelled save keeps the window open; the dashboard is disposed only
 			// after a save or an explicit No.
 			if (!SaveDashboard())

@@ -241,8 +241,8 @@ namespace DraveLin.DocComponents
 		public PointF NormalizePoint(Point p)
 		{
 			return new PointF(
-				Math.Max(0.0f, Math.Min(1.0f, (float)(p.X - SnapRectangle.Left) / (float)SnapRectangle.Width)),
-				Math.Max(0.0f, Math.Min(1.0f, (float)(p.Y - SnapRectangle.Top) / (float)SnapRectangle.Height))
+				Math.Max(0.0f, Math.Min(1.0f, (float)(p.X - SnapRectangle.Left) / SnapRectangle.Width)),
+				Math.Max(0.0f, Math.Min(1.0f, (float)(p.Y - SnapRectangle.Top) / SnapRectangle.Height))
 			);
 		}
 
@@ -253,8 +253,8 @@ namespace DraveLin.DocComponents
 		public SizeF NormalizeSize(Size s)
 		{
 			return new SizeF(
-				Math.Max(0.0f, Math.Min(1.0f, (float)(s.Width) / (float)SnapRectangle.Width)),
-				Math.Max(0.0f, Math.Min(1.0f, (float)(s.Height) / (float)SnapRectangle.Height))
+				Math.Max(0.0f, Math.Min(1.0f, (float)s.Width / SnapRectangle.Width)),
+				Math.Max(0.0f, Math.Min(1.0f, (float)s.Height / SnapRectangle.Height))
 			);
 		}
 

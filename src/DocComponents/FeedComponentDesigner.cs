@@ -156,12 +156,12 @@ namespace DraveLin.DocComponents
 
             //child controls that have Transparent for BackColor to show the parent color
             //should have a black font.
-            Color color2 = SystemColors.WindowText;
+            Color labelColor = SystemColors.WindowText;
             if (_selected || _component.HasErrors)
-                color2 = Color.White;
+                labelColor = Color.White;
 
             foreach (Control c in Controls)
-                if (c is Label) ForeColor = color2;
+                if (c is Label) ForeColor = labelColor;
         }
 
         /// <summary>

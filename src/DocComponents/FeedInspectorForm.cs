@@ -57,7 +57,6 @@ namespace DraveLin.DocComponents {
 			// show what's in the doc
 			if(docToShow != null)
 			{			
-				XmlDocument doc = new XmlDocument();
 				XmlWriterSettings settings = new XmlWriterSettings();
 				settings.Indent = true;
 

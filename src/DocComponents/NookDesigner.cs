@@ -428,18 +428,15 @@ namespace DraveLin.DocComponents
         /// </summary>
         private IEnumerable<Rectangle> EnumerateChildrenRectangles()
         {
-            Rectangle r;
             // get the children rectangles
             foreach (Control c in this.Controls)
             {
-                r = c.Bounds;
-                yield return r;
+                yield return c.Bounds;
             }
             // get the connector line rectangles
             foreach (ConnectorDesigner cd in _connectorDesigners)
             {
-                r = cd.PathRectangle;
-                yield return r;
+                yield return cd.PathRectangle;
             }
         }
 

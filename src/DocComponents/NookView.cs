@@ -66,9 +66,8 @@ namespace DraveLin.DocComponents
 
 		protected Rectangle FooterSizerRect {
 			get {
-				var footRect = FooterRect;
 				return new Rectangle(
-					footRect.Right - FooterRect.Height - 1,
+					FooterRect.Right - FooterRect.Height - 1,
 					FooterRect.Top,
 					FooterRect.Height,
 					FooterRect.Height);
@@ -210,9 +209,8 @@ namespace DraveLin.DocComponents
 				// Nook bounds are fractions of the snap rectangle; a bounds of (0.5, 0, 0.5, 1) on
 				// an 800 wide snap rectangle at X 0 gives X 400 and width 400, then the inset
 				// leaves X 404 and width 392.
-				Rectangle snapRect = _dashboardView.SnapRectangle;
 				bounds = new Rectangle(
-					(int)Math.Round(snapRect.Left + _nook.Bounds.X * _dashboardView.SnapRectangle.Width),
+					(int)Math.Round(_dashboardView.SnapRectangle.Left + _nook.Bounds.X * _dashboardView.SnapRectangle.Width),
 					(int)Math.Round(_dashboardView.SnapRectangle.Top + _nook.Bounds.Y * _dashboardView.SnapRectangle.Height),
 					(int)Math.Round(_nook.Bounds.Width * _dashboardView.SnapRectangle.Width),
 					(int)Math.Round(_nook.Bounds.Height * _dashboardView.SnapRectangle.Height));
@@ -395,7 +393,6 @@ namespace DraveLin.DocComponents
 		{
 			using (new WaitCursor()) {
 				NookDesignerForm dlg = new NookDesignerForm();
-				var dashboard = _dashboardView.Dashboard;
 				dlg.Nook = _nook;
 				if (dlg.ShowDialog() == DialogResult.OK) {
 					_nook.RefreshView();

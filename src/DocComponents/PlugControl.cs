@@ -36,13 +36,13 @@ namespace DraveLin.DocComponents
             }
             set
             {
-                Point SnapLocation = Utils.SubtractPoint(value, GetSnapPoint());
+                Point location = Utils.SubtractPoint(value, GetSnapPoint());
 
                 // The probe is the plug's bounds widened 4 px up and down. For example, a 24x16
                 // plug placed at (10,20) probes (10,16) with size 24x24.
                 Rectangle nearPoint = new Rectangle(
-                    SnapLocation.X,
-                    SnapLocation.Y - 4,
+                    location.X,
+                    location.Y - 4,
                     Width,
                     Height + 8);
 
@@ -63,7 +63,7 @@ namespace DraveLin.DocComponents
                     Unplug();
                 }
 
-                this.Location = SnapLocation;
+                this.Location = location;
             }
         }
 
