@@ -141,9 +141,9 @@ namespace DraveLin
         {
             if (_traceLevelComboBox.SelectedIndex == -1)
             {
-                // Index 4 casts to TraceLevel.Verbose. The five combo items must stay in
-                // TraceLevel order, Off through Verbose, because the index is cast directly.
-                _traceLevelComboBox.SelectedIndex = 4;
+                // The five combo items must stay in TraceLevel order, Off through Verbose,
+                // because the index is cast directly.
+                _traceLevelComboBox.SelectedIndex = (int)TraceLevel.Verbose;
             }
 
             MivaniaTracer.SetSwitchLevel((TraceLevel)_traceLevelComboBox.SelectedIndex);

@@ -227,7 +227,7 @@ namespace DraveLin {
 
                     using(SaveFileDialog sfd = new SaveFileDialog()) {
                         sfd.Title = string.Format(Properties.Resources.SaveDashboardDialogTitle, dashboard.Title);
-                        sfd.DefaultExt = "dash";
+                        sfd.DefaultExt = Program.DASHBOARD_FILE_EXTENSION;
                         sfd.Filter = Properties.Resources.SaveDashboardDialogFilter;
                         if(filePath == null) {
                             // The default name is the dashboard title in the user's documents folder,
@@ -268,9 +268,9 @@ namespace DraveLin {
                         return;
                     }
 
-                    // Any path ending in "nook", in any case, is loaded as a single panel into the
+                    // Any path ending in the nook extension, in any case, is loaded as a single panel into the
                     // active dashboard. A new dashboard is created if none is open.
-                    if(ofd.FileName.ToLower().EndsWith("nook")) {
+                    if(ofd.FileName.ToLower().EndsWith(Program.NOOK_FILE_EXTENSION)) {
                         DashboardDoc doc = (DashboardDoc)this._dockManager1.ActiveDocument;
                         if(doc == null) {
                             doc = new DashboardDoc(new Dashboard("Dashboard1"));

@@ -130,7 +130,7 @@ namespace DraveLin.DocComponents
 					{
 						sfd.Title = string.Format(
 							Resources.SaveDashboardDialogTitle, dashboard.Title);
-						sfd.DefaultExt = "dash";
+						sfd.DefaultExt = Program.DASHBOARD_FILE_EXTENSION;
 						sfd.Filter = Resources.SaveDashboardDialogFilter;
 						// Characters a file name cannot hold become underscores in the proposed name.
 						if (null == savedFilePath)

@@ -3,7 +3,8 @@ namespace DraveLin.DocManager
     internal class MeasureContentWindow
     {
         /// <summary>
-        /// Constants only; the shown code gives no units or use.
+        /// Sizes in pixels: DragSize is the thickness of a splitter bar, MinSize the smallest
+        /// width or height a splitter drag leaves a tab window.
         /// </summary>
         public const int DragSize = 4;
         public const int MinSize = 24;

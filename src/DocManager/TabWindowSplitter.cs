@@ -30,12 +30,12 @@ namespace DraveLin.DocManager
                 SuspendLayout();
                 base.Dock = value;
 
-                // The bar is 4 px thick across its docked edge. Fill or None collapses it to an
-                // empty rectangle.
+                // The bar is DragSize px thick across its docked edge. Fill or None collapses it to
+                // an empty rectangle.
                 if (Dock == DockStyle.Left || Dock == DockStyle.Right)
-                    Width = 4;
+                    Width = MeasureContentWindow.DragSize;
                 else if (Dock == DockStyle.Top || Dock == DockStyle.Bottom)
-                    Height = 4;
+                    Height = MeasureContentWindow.DragSize;
                 else
                     Bounds = Rectangle.Empty;
 
