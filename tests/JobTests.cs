@@ -139,7 +139,7 @@ namespace Mivania.Dashboard.Tests
 		}
 
 		[Fact]
-		public void Job01_StartCopiesTheSampleAndLaterReopensWhatWasOpen()
+		public void StartCopiesTheSampleAndLaterReopensWhatWasOpen()
 		{
 			UserSettings.GetInstance().LoadedDashboards.Clear();
 			List<DraveLin.Common.Dashboard> loaded = (List<DraveLin.Common.Dashboard>)TestHome.Call(ProgramType, null, "LoadDashboards");
@@ -169,7 +169,7 @@ namespace Mivania.Dashboard.Tests
 		}
 
 		[Fact]
-		public void Job02_NewDashboardsAndNooks()
+		public void NewDashboardsAndNooks()
 		{
 			MainForm form = Start();
 			Click(form, "_fileNewDashboardMenu");
@@ -201,7 +201,7 @@ namespace Mivania.Dashboard.Tests
 		}
 
 		[Fact]
-		public void Job03_RecentFilesListTheLastFiveAndOpenThem()
+		public void RecentFilesListTheLastFiveAndOpenThem()
 		{
 			MainForm form = Start();
 			string[] files = new string[6];
@@ -240,7 +240,7 @@ namespace Mivania.Dashboard.Tests
 		}
 
 		[Fact]
-		public void Job04_SaveSaveAllAndCloseAskingForNeverSavedDashboards()
+		public void SaveSaveAllAndCloseAskingForNeverSavedDashboards()
 		{
 			DraveLin.Common.Dashboard first = SavedDashboard("First");
 			DraveLin.Common.Dashboard second = SavedDashboard("Second");
@@ -271,7 +271,7 @@ namespace Mivania.Dashboard.Tests
 		}
 
 		[Fact]
-		public void Job05_PropertiesRefuseABlankTitleAndApplyTheRest()
+		public void PropertiesRefuseABlankTitleAndApplyTheRest()
 		{
 			MainForm form = Start(SavedDashboard("Props"));
 			DraveLin.Common.Dashboard dashboard = Active(form).DashboardView.Dashboard;
@@ -297,7 +297,7 @@ namespace Mivania.Dashboard.Tests
 		}
 
 		[Fact]
-		public void Job06_ContextMenuRefreshLockThemesAndPaste()
+		public void ContextMenuRefreshLockThemesAndPaste()
 		{
 			string folder = TestHome.NewFolder();
 			DraveLin.Common.Dashboard dashboard = SavedDashboard("Menu");
@@ -347,7 +347,7 @@ namespace Mivania.Dashboard.Tests
 		}
 
 		[Fact]
-		public void Job07_DroppedLinkBecomesAFeedNook()
+		public void DroppedLinkBecomesAFeedNook()
 		{
 			string folder = TestHome.NewFolder();
 			string feed = TestHome.WriteFeed(folder, "Dropped", "Dropped item", "Mon, 14 Dec 2026 10:00:00 GMT");
@@ -393,7 +393,7 @@ namespace Mivania.Dashboard.Tests
 		}
 
 		[Fact]
-		public void Job08_NookMovesResizesAndItsMenuWorks()
+		public void NookMovesResizesAndItsMenuWorks()
 		{
 			DraveLin.Common.Dashboard dashboard = SavedDashboard("Nooks");
 			Nook nook = FeedNook(dashboard, Path.Combine(TestHome.NewFolder(), "missing.xml"));
@@ -445,7 +445,7 @@ namespace Mivania.Dashboard.Tests
 		}
 
 		[Fact]
-		public void Job09_NookDesignerEditsSavesAndCancels()
+		public void NookDesignerEditsSavesAndCancels()
 		{
 			DraveLin.Common.Dashboard dashboard = SavedDashboard("Designer");
 			string feed = TestHome.WriteFeed(TestHome.NewFolder(), "Designed", "A", "Mon, 14 Dec 2026 10:00:00 GMT");
@@ -538,7 +538,7 @@ namespace Mivania.Dashboard.Tests
 		}
 
 		[Fact]
-		public void Job10_ConnectorBarsRerouteAndAggregatorInputsFollowItsProperties()
+		public void ConnectorBarsRerouteAndAggregatorInputsFollowItsProperties()
 		{
 			Nook nook = new Nook();
 			MergeFeedAggregator merger = new MergeFeedAggregator();
@@ -569,7 +569,7 @@ namespace Mivania.Dashboard.Tests
 		}
 
 		[Fact]
-		public void Job11_TileMenuShowsPffErrorsDeletesRefreshesAndEditsProperties()
+		public void TileMenuShowsPffErrorsDeletesRefreshesAndEditsProperties()
 		{
 			string folder = TestHome.NewFolder();
 			string feed = TestHome.WriteFeed(folder, "tile", "Tile item", "Mon, 14 Dec 2026 10:00:00 GMT");
@@ -632,7 +632,7 @@ namespace Mivania.Dashboard.Tests
 		}
 
 		[Fact]
-		public void Job12_LogWindowShowsFiltersStopsAndClears()
+		public void LogWindowShowsFiltersStopsAndClears()
 		{
 			LogForm log = new LogForm();
 			_forms.Add(log);
@@ -640,22 +640,22 @@ namespace Mivania.Dashboard.Tests
 			ToolStrip tools = Dialogs.Control<ToolStrip>(log, "_toolStrip1");
 			ListBox lines = Dialogs.Control<ListBox>(log, "_logListBox");
 
-			MivaniaTracer.WriteInfo(typeof(JobTests), "Job12", "first line");
+			MivaniaTracer.WriteInfo(typeof(JobTests), "LogWindow", "first line");
 			log.LogMessage();
-			Assert.Contains(lines.Items.Cast<string>(), l => l.EndsWith("JobTests.Job12: first line"));
+			Assert.Contains(lines.Items.Cast<string>(), l => l.EndsWith("JobTests.LogWindow: first line"));
 
 			((ToolStripComboBox)tools.Items["_traceLevelComboBox"]).SelectedIndex = 1;
-			MivaniaTracer.WriteInfo(typeof(JobTests), "Job12", "info hidden at Error");
+			MivaniaTracer.WriteInfo(typeof(JobTests), "LogWindow", "info hidden at Error");
 			((ToolStripComboBox)tools.Items["_traceLevelComboBox"]).SelectedIndex = 4;
 			((ToolStripTextBox)tools.Items["_traceFilterTextBox"]).Text = "Nook";
-			MivaniaTracer.WriteInfo(typeof(JobTests), "Job12", "filtered out");
+			MivaniaTracer.WriteInfo(typeof(JobTests), "LogWindow", "filtered out");
 			((ToolStripTextBox)tools.Items["_traceFilterTextBox"]).Text = "";
 			tools.Items["_stopButton"].PerformClick();
-			MivaniaTracer.WriteInfo(typeof(JobTests), "Job12", "while stopped");
+			MivaniaTracer.WriteInfo(typeof(JobTests), "LogWindow", "while stopped");
 			tools.Items["_startButton"].PerformClick();
-			MivaniaTracer.WriteInfo(typeof(JobTests), "Job12", "last line");
+			MivaniaTracer.WriteInfo(typeof(JobTests), "LogWindow", "last line");
 			log.LogMessage();
-			Assert.Equal(new[] { "first line", "last line" }, lines.Items.Cast<string>().Where(l => l.Contains("Job12")).Select(l => l.Substring(l.IndexOf(": ") + 2)));
+			Assert.Equal(new[] { "first line", "last line" }, lines.Items.Cast<string>().Where(l => l.Contains("LogWindow")).Select(l => l.Substring(l.IndexOf(": ") + 2)));
 
 			tools.Items["_clearButton"].PerformClick();
 			Assert.Empty(lines.Items);
@@ -664,7 +664,7 @@ namespace Mivania.Dashboard.Tests
 		}
 
 		[Fact]
-		public void Job13And14_AboutThenExit()
+		public void AboutThenExit()
 		{
 			MainForm form = Start();
 			string version = null;
