@@ -268,8 +268,8 @@ namespace DraveLin {
                         return;
                     }
 
-                    // Any path ending in the nook extension, in any case, is loaded as a single panel into the
-                    // active dashboard. A new dashboard is created if none is open.
+                    // Any path ending in the nook extension, in any case, is loaded as a single panel
+                    // into the active dashboard. A new dashboard is created if none is open.
                     if(ofd.FileName.ToLower().EndsWith(Program.NOOK_FILE_EXTENSION)) {
                         DashboardDoc doc = (DashboardDoc)this._dockManager1.ActiveDocument;
                         if(doc == null) {

@@ -567,7 +567,7 @@ namespace DraveLin.DocComponents
 						int newBottom = _originalLocation.Y + _originalSize.Height + delta.Y;
 						// Exclusions hold this panel's own snapped edges, so it does not snap to
 						// itself.
-						int? snapRight = SnapTo(newRight + SNAP_MARGIN, _dashboardView.GetXSnaps(), new int[] { Left - SNAP_MARGIN, Right + SNAP_MARGIN });
+						int? snapRight = SnapTo(newRight + SNAP_MARGIN, _dashboardView.GetXSnaps(), new int[] { SnapBounds.Left, SnapBounds.Right });
 						int newWidth;
 						if (snapRight.HasValue) {
 							newWidth = snapRight.Value - Left - SNAP_MARGIN;
@@ -577,7 +577,7 @@ namespace DraveLin.DocComponents
 						// Width is capped so the right edge stays a margin inside the snap
 						// rectangle.
 						Width = Math.Min(newWidth, (_dashboardView.SnapRectangle.Right - Left - SNAP_MARGIN));
-						int? snapBottom = SnapTo(newBottom + SNAP_MARGIN, _dashboardView.GetYSnaps(), new int[] { Top - SNAP_MARGIN, Bottom + SNAP_MARGIN });
+						int? snapBottom = SnapTo(newBottom + SNAP_MARGIN, _dashboardView.GetYSnaps(), new int[] { SnapBounds.Top, SnapBounds.Bottom });
 						int newHeight;
 						if (snapBottom.HasValue) {
 							newHeight = snapBottom.Value - Top - SNAP_MARGIN;
@@ -592,8 +592,8 @@ namespace DraveLin.DocComponents
 						int newRight = _originalLocation.X + _originalSize.Width + delta.X;
 						int newBottom = _originalLocation.Y + _originalSize.Height + delta.Y;
 
-						int? snapLeft = SnapTo(newX - SNAP_MARGIN, _dashboardView.GetXSnaps(), new int[] { Left - SNAP_MARGIN, Right + SNAP_MARGIN });
-						int? snapRight = SnapTo(newRight + SNAP_MARGIN, _dashboardView.GetXSnaps(), new int[] { Left - SNAP_MARGIN, Right + SNAP_MARGIN });
+						int? snapLeft = SnapTo(newX - SNAP_MARGIN, _dashboardView.GetXSnaps(), new int[] { SnapBounds.Left, SnapBounds.Right });
+						int? snapRight = SnapTo(newRight + SNAP_MARGIN, _dashboardView.GetXSnaps(), new int[] { SnapBounds.Left, SnapBounds.Right });
 
 						int newWidth;
 						int newLeft;
@@ -621,8 +621,8 @@ namespace DraveLin.DocComponents
 						// new width.
 						Left = Within(newLeft, _dashboardView.SnapRectangle.Left + SNAP_MARGIN, _dashboardView.SnapRectangle.Right - Width - SNAP_MARGIN);
 
-						int? snapTop = SnapTo(newY - SNAP_MARGIN, _dashboardView.GetYSnaps(), new int[] { Top - SNAP_MARGIN, Bottom + SNAP_MARGIN });
-						int? snapBottom = SnapTo(newBottom + SNAP_MARGIN, _dashboardView.GetYSnaps(), new int[] { Top - SNAP_MARGIN, Bottom + SNAP_MARGIN });
+						int? snapTop = SnapTo(newY - SNAP_MARGIN, _dashboardView.GetYSnaps(), new int[] { SnapBounds.Top, SnapBounds.Bottom });
+						int? snapBottom = SnapTo(newBottom + SNAP_MARGIN, _dashboardView.GetYSnaps(), new int[] { SnapBounds.Top, SnapBounds.Bottom });
 
 						int newHeight;
 						int newTop;
